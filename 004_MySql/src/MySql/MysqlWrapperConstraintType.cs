@@ -1,0 +1,11 @@
+namespace MySql
+{
+    /// <summary>
+    /// Kinds of table constraint.
+    /// </summary>
+    internal enum MysqlWrapperConstraintType
+    {
+        Unique,
+        PrimaryKey,
+    }
+}

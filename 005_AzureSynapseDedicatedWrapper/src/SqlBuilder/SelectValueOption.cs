@@ -1,0 +1,12 @@
+namespace AzureSynapseDedicatedWrapper.SqlBuilder
+{
+    /// <summary>
+    /// Chooses how an insert supplies its rows.
+    /// </summary>
+    public enum SelectValueOption
+    {
+        VALUES,
+        SELECT,
+        DEFAULT,
+    }
+}

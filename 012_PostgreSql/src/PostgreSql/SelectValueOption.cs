@@ -1,0 +1,14 @@
+namespace PostgreSql
+{
+    /// <summary>
+    /// Options for how values are selected.
+    /// </summary>
+    public enum SelectValueOption
+    {
+        VALUES,
+
+        SELECT,
+
+        DEFAULT
+    }
+}

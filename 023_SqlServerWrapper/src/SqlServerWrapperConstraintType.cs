@@ -1,0 +1,10 @@
+namespace SqlServerWrapper
+{
+    internal enum SqlServerWrapperConstraintType
+    {
+        Default,
+        Unique,
+        PrimaryKey,
+        ForeignKey
+    }
+}
