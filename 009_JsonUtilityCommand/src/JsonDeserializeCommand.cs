@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading.Tasks;
 using GrapeCity.Forguncy.Commands;
 using GrapeCity.Forguncy.Plugin;
@@ -93,9 +94,7 @@ namespace JsonUtilityCommand
 
                     case JTokenType.Array:
 
-                        // For an array sample the item fields come from GetPropertyNames, which
-                        // returns only top-level object fields, so an array sample yields an empty
-                        // item list.
+                        // For an array sample the item fields come from the first item.
                         yield return new GenerateListParam()
                         {
                             ParamName = this.ToParameter,

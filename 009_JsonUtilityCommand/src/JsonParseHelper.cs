@@ -12,7 +12,7 @@ namespace JsonUtilityCommand
 
         /// <summary>
         /// Returns dotted paths for every nested object property, parents before children; for
-        /// {"a":{"b":1}} the result is "a", "a.b". Arrays are not entered.
+        /// {"a":{"b":1}} the result is "a", "a.b". An array gives the paths of its first item.
         /// </summary>
         public static List<string> GetPropertyNames(string jsonString)
         {
@@ -38,8 +38,7 @@ namespace JsonUtilityCommand
                         var fullName = GetFullName(parentName, item.Key);
                         yield return fullName;
 
-                        // Recursion follows only object values; array and primitive values add no
-                        // deeper paths.
+                        // Primitive values add no deeper paths.
                         foreach (var jToken in GetPropertyNames(item.Value, fullName))
                         {
                             yield return jToken;
@@ -48,6 +47,17 @@ namespace JsonUtilityCommand
 
                     break;
 
+                case JTokenType.Array:
+                    var array = (JArray)data;
+                    if (array.Count > 0)
+                    {
+                        foreach (var jToken in GetPropertyNames(array[0], parentName))
+                        {
+                            yield return jToken;
+                        }
+                    }
+
+                    break;
             }
         }
 

@@ -1,0 +1,135 @@
+// Stand-in for the host's SDK: command base types, scopes, designers and server-side interfaces,
+// written from what the plug-ins call. Plain bodies; the host's own logic is not here.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using GrapeCity.Forguncy.Plugin;
+
+namespace GrapeCity.Forguncy.Commands
+{
+    [Flags]
+    public enum CommandScope
+    {
+        ClientEvent = 1,
+        ServerCommand = 2,
+        ScheduledTask = 4,
+        Trigger = 8,
+        MobileClientEvent = 16,
+        ModalPageEvent = 32,
+        ServerEvent = 64,
+        ServerSideTab = 128,
+        Workflow = 256,
+        WorkflowShape = 512,
+        EventBlock = 1024,
+        All = 2047,
+        ClientCommand = ClientEvent | MobileClientEvent | ModalPageEvent,
+        Server = ServerCommand | ScheduledTask | Trigger | ServerEvent | ServerSideTab,
+        Quote = 2048,
+        Page = 4096,
+        ListView = 8192,
+        ListItem = 16384,
+        DetailView = 32768,
+        Worksheet = 65536,
+        App = 131072,
+        Web = 262144,
+        BackUp = 524288,
+    }
+
+    public abstract class Command
+    {
+        public virtual CommandScope GetCommandScope() => CommandScope.All;
+
+        public virtual bool GetDesignerPropertyVisible(string propertyName, CommandScope commandScope) => true;
+
+        public virtual string GetPluginResource(string fileName) => fileName;
+    }
+
+    public class ExecuteResult
+    {
+        public int ErrCode { get; set; }
+        public string Message { get; set; }
+    }
+
+    public interface ICommandExecutableInServerSideAsync
+    {
+        Task<ExecuteResult> ExecuteAsync(IServerCommandExecuteContext dataContext);
+    }
+
+    public abstract class GenerateParam
+    {
+        public string ParamName { get; set; }
+        public CommandScope ParamScope { get; set; }
+        public string Description { get; set; }
+    }
+
+    public class GenerateNormalParam : GenerateParam { }
+
+    public class GenerateObjectParam : GenerateParam
+    {
+        public List<string> SubProperties { get; set; }
+    }
+
+    public class GenerateListParam : GenerateParam
+    {
+        public List<string> ItemProperties { get; set; }
+    }
+
+    public interface IServerCommandParamGenerator
+    {
+        IEnumerable<GenerateParam> GetGenerateParams();
+    }
+
+    public interface ISubListCommand { }
+
+    public interface IContainSubCommands
+    {
+        IEnumerable<List<Command>> EnumSubCommands();
+    }
+
+    public interface ICommandEditor
+    {
+        Command Command { get; set; }
+        bool Validate();
+    }
+
+    public interface ICommandChecker
+    {
+        IEnumerable<ForguncyErrorInfo> CheckCommandErrors(IBuilderCommandContext context);
+    }
+
+    public abstract class CommandDesigner
+    {
+        public Command Command { get; set; }
+
+        public virtual EditorSetting GetEditorSetting(PropertyDescriptor property, IBuilderCommandContext builderContext) => null;
+
+        public virtual ICommandEditor GetCommandEditor(IBuilderCommandContext context) => null;
+
+        public virtual IEnumerable<string> GetSearchTags() { yield break; }
+    }
+
+    public abstract class CommandDesigner<T> : CommandDesigner where T : Command
+    {
+        public new T Command { get => (T)base.Command; set => base.Command = value; }
+    }
+
+    public enum CodeEditorLanguage
+    {
+        Json,
+        JavaScript,
+        Css,
+        Html,
+        Sql,
+    }
+
+    public interface ICodeEditorControl
+    {
+        Task SetValueAsync(string value);
+        Task<string> ToSourceValueAsync();
+    }
+
+    public interface IBuilderCommandContext : IBuilderContext
+    {
+    }
+}

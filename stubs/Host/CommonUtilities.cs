@@ -1,0 +1,17 @@
+// Stand-in for the host's shared utilities assembly: the view-model base class that the plug-ins'
+// editors derive from.
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace CommonUtilities
+{
+    public class PropertyChangedObjectBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,158 @@
+// Stand-in for the host's SDK: plug-in attributes, formula references, designer contexts and
+// editor settings, written from what the plug-ins call. Plain bodies.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using GrapeCity.Forguncy.Commands;
+
+namespace GrapeCity.Forguncy.Plugin
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class IconAttribute : Attribute
+    {
+        public IconAttribute(string iconPath) { IconPath = iconPath; }
+        public string IconPath { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class FormulaPropertyAttribute : Attribute
+    {
+        public FormulaPropertyAttribute() { }
+        public FormulaPropertyAttribute(bool acceptsRange, bool canSelectResource = true)
+        {
+            AcceptsRange = acceptsRange;
+            CanSelectResource = canSelectResource;
+        }
+        public bool AcceptsRange { get; set; }
+        public bool CanSelectResource { get; set; } = true;
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SearchablePropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class VariableNamePropertyAttribute : Attribute { }
+
+    public enum ForguncyErrorType
+    {
+        Error,
+        Warning,
+    }
+
+    public class ForguncyErrorInfo
+    {
+        public ForguncyErrorType ErrorType { get; set; }
+        public string Message { get; set; }
+    }
+
+    public class GenerateCellInfo
+    {
+        public string PageName { get; set; }
+        public int Row { get; set; }
+        public int Column { get; set; }
+    }
+
+    public interface IFormulaReferObject
+    {
+        bool IsNormalFormula();
+        GenerateCellInfo GetGenerateCellInfo();
+    }
+
+    public interface IListViewInfo
+    {
+        string Name { get; }
+    }
+
+    public interface ICellInfoBase
+    {
+        IListViewInfo ListViewInfo { get; }
+    }
+
+    public interface IBuilderContext
+    {
+        ICellInfoBase GetCell(IFormulaReferObject formula);
+        FrameworkElement GetCodeEditorControl(CodeEditorLanguage language);
+        bool CheckCellLocation(object cellLocation, bool allowRange, bool showError);
+    }
+
+    public class LocationIndicator
+    {
+        public List<string> Path { get; } = new List<string>();
+
+        public LocationIndicator AppendProperty(string propertyName)
+        {
+            var result = new LocationIndicator();
+            result.Path.AddRange(Path);
+            result.Path.Add(propertyName);
+            return result;
+        }
+
+        public override string ToString() => string.Join("/", Path);
+    }
+
+    public class FindResultItem
+    {
+        public LocationIndicator Location { get; set; }
+        public string Value { get; set; }
+    }
+
+    public class LocatedObject<T>
+    {
+        public LocatedObject(T obj, LocationIndicator location)
+        {
+            Object = obj;
+            Location = location;
+        }
+        public T Object { get; }
+        public LocationIndicator Location { get; }
+    }
+
+    public interface IPropertySearchable
+    {
+        IEnumerable<FindResultItem> EnumSearchableProperty(LocationIndicator location);
+    }
+
+    public interface IReferenceFormula
+    {
+        IEnumerable<LocatedObject<object>> GetFormulaReferObjects(LocationIndicator location);
+    }
+
+    public interface IForceGenerateCell
+    {
+        IEnumerable<GenerateCellInfo> GetForceGenerateCells();
+    }
+
+    public abstract class EditorSetting { }
+
+    public class HyperlinkEditorSetting : EditorSetting
+    {
+        public HyperlinkEditorSetting(ICommand command) { Command = command; }
+        public ICommand Command { get; }
+        public double FontSize { get; set; }
+    }
+
+    public interface IEditorSettingsDataContext
+    {
+        object Value { get; set; }
+    }
+}
+
+namespace GrapeCity.Forguncy.Plugin
+{
+    /// <summary>
+    /// Plain stand-in for the designer's builder context: cells are looked up by the formula's text.
+    /// </summary>
+    public class BuilderContext : IBuilderCommandContext
+    {
+        public Dictionary<string, ICellInfoBase> Cells { get; } = new Dictionary<string, ICellInfoBase>();
+
+        public virtual ICellInfoBase GetCell(IFormulaReferObject formula) =>
+            formula != null && Cells.TryGetValue(formula.ToString(), out var cell) ? cell : null;
+
+        public virtual FrameworkElement GetCodeEditorControl(CodeEditorLanguage language) => null;
+
+        public virtual bool CheckCellLocation(object cellLocation, bool allowRange, bool showError) => cellLocation != null;
+    }
+}

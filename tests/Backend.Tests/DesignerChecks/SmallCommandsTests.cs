@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Forguncy.Commands;
+using GrapeCity.Forguncy.Plugin;
+using Xunit;
+
+namespace Backend.Tests
+{
+    public class SmallCommandsTests
+    {
+        [Fact]
+        public void ImageViewerRejectsATargetInsideAListView()
+        {
+            var context = new BuilderContext();
+            context.Cells["A1"] = new FakeCell();
+            context.Cells["B1"] = new FakeCell { ListViewInfo = new FakeListView { Name = "lv" } };
+            var designer = new ImageViewerCommand.ImageViewerCommandDesigner();
+
+            designer.Command = new ImageViewerCommand.ImageViewerCommand { TargetCell = new FakeFormula { Text = "A1" } };
+            Assert.Empty(designer.CheckCommandErrors(context));
+            designer.Command.TargetCell = new FakeFormula { Text = "B1" };
+            Assert.Equal(ForguncyErrorType.Error, designer.CheckCommandErrors(context).Single().ErrorType);
+            designer.Command.TargetCell = null;
+            Assert.Empty(designer.CheckCommandErrors(context));
+        }
+
+        [Fact]
+        public void WebSocketClientReportsItsSubCommandsAndVariable()
+        {
+            var command = new WebSocketClientCommand.WebSocketClientCommand();
+            Assert.Empty(command.EnumSubCommands());
+            command.CommandList.Add(new WebSocketClientCommand.WebSocketClientCommand());
+            Assert.Single(command.EnumSubCommands().Single());
+            Assert.Equal("Result", command.GetGenerateParams().Single().ParamName);
+            Assert.False(command.GetDesignerPropertyVisible("CommandList", CommandScope.All));
+        }
+
+        [Fact]
+        public void SetCellLocationReportsReferencesCellsAndSearchValues()
+        {
+            var source = new FakeFormula { Text = "A1", Normal = false };
+            var location = new FakeFormula { Text = "B2" };
+            var command = new SetCellLocationCommand.SetCellLocationCommand { SourceCell = source, CellLocation = location };
+
+            Assert.Same(location, command.GetFormulaReferObjects(new LocationIndicator()).Single().Object);
+            Assert.Equal("A1", command.GetForceGenerateCells().Single().PageName);
+            var found = command.EnumSearchableProperty(new LocationIndicator()).Select(i => i.Location + "=" + i.Value);
+            Assert.Equal(new[] { "Source cell=A1", "Location=B2" }, found);
+        }
+    }
+}
