@@ -2,12 +2,21 @@
 // named class, sets its properties from a JSON file and runs its entry, then prints the result and
 // the parameters it set as JSON.
 //   run <Assembly> <Namespace.Type> <properties.json>
+//   call <Assembly> <Namespace.Type> <ctor-args.json> <Method> <args.json>
 // A "$parameters" object in the JSON seeds the context's parameters, which "=Name" formulas read.
+// call creates the object with the JSON array of constructor arguments, sets the contexts the host
+// sets on a database wrapper, calls the method with the JSON array of arguments and prints what it
+// gives. A table argument is {"TableName": …, "Columns": {"Name": "System.String", …}, "Rows": […]}.
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using GrapeCity.Forguncy.Commands;
+using GrapeCity.Forguncy.DataBaseApi;
+using GrapeCity.Forguncy.DataBaseApi.Context;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -15,12 +24,30 @@ public static class Program
 {
     public static async Task<int> Main(string[] args)
     {
-        if (args.Length < 4 || args[0] != "run")
+        if (args.Length < 4 || args[0] != "run" && (args[0] != "call" || args.Length < 6))
         {
             Console.Error.WriteLine("usage: run <Assembly> <Namespace.Type> <properties.json>");
+            Console.Error.WriteLine("       call <Assembly> <Namespace.Type> <ctor-args.json> <Method> <args.json>");
             return 2;
         }
         var type = Assembly.Load(args[1]).GetType(args[2], true);
+        if (args[0] == "call")
+        {
+            var ctorArguments = JArray.Parse(File.ReadAllText(args[3]));
+            var target = Activator.CreateInstance(type, type.GetConstructors().Where(c => Fits(c, ctorArguments.Count)).Select(c => Convert(ctorArguments, c)).First(v => v != null));
+            SetHostContexts(target);
+            var arguments = JArray.Parse(File.ReadAllText(args[5]));
+            var (method, values) = type.GetMethods().Where(m => m.Name == args[4] && Fits(m, arguments.Count))
+                .Select(m => (m, Convert(arguments, m))).First(c => c.Item2 != null);
+            var value = method.Invoke(target, values);
+            if (value is Task task)
+            {
+                await task;
+                value = method.ReturnType.IsGenericType ? task.GetType().GetProperty("Result").GetValue(task) : null;
+            }
+            Console.WriteLine(JsonConvert.SerializeObject(value, Formatting.Indented));
+            return 0;
+        }
         var json = JObject.Parse(File.ReadAllText(args[3]));
         var context = new ServerCommandExecuteContext();
         if (json["$parameters"] is JObject seed)
@@ -33,6 +60,60 @@ public static class Program
         var result = await command.ExecuteAsync(context);
         Console.WriteLine(JsonConvert.SerializeObject(new { Result = result, context.Parameters, Log = context.LogLines }, Formatting.Indented));
         return 0;
+    }
+
+    /// <summary>The contexts the host sets on a database wrapper after creating it.</summary>
+    public static void SetHostContexts(object target)
+    {
+        var contexts = new (string, object)[]
+        {
+            ("Logs", new List<DatabaseHandleResult>()),
+            ("SqlTranslatorContext", new SqlTranslatorContext()),
+            ("AutoIDGeneratorContext", new AutoIDGeneratorContext()),
+            ("DataBaseConfigContext", new DataBasePluginConfig()),
+            ("LanguageContext", "en"),
+        };
+        foreach (var (name, value) in contexts)
+        {
+            var property = target.GetType().GetProperty(name);
+            if (property?.CanWrite == true && property.PropertyType.IsInstanceOfType(value)) property.SetValue(target, value);
+        }
+    }
+
+    private static bool Fits(MethodBase method, int count) =>
+        method.GetParameters().Length >= count && method.GetParameters().Count(p => !p.IsOptional) <= count;
+
+    /// <summary>The JSON arguments as the member's parameter types, optional ones left out taking
+    /// their defaults; null where they do not convert. A column is {"ColumnName": …, "DataType": …}.</summary>
+    public static object[] Convert(JArray arguments, MethodBase member)
+    {
+        try
+        {
+            return member.GetParameters().Select((parameter, i) => i >= arguments.Count ? parameter.DefaultValue
+                : parameter.ParameterType == typeof(DataTable) ? ToDataTable((JObject)arguments[i])
+                : parameter.ParameterType == typeof(DataColumn) ? new DataColumn((string)arguments[i]["ColumnName"], Type.GetType((string)arguments[i]["DataType"]))
+                : arguments[i].ToObject(parameter.ParameterType)).ToArray();
+        }
+        catch (Exception e) when (e is JsonException || e is InvalidCastException || e is ArgumentException)
+        {
+            return null;
+        }
+    }
+
+    public static DataTable ToDataTable(JObject json)
+    {
+        var table = new DataTable((string)json["TableName"]);
+        foreach (var column in (JObject)json["Columns"] ?? new JObject())
+        {
+            table.Columns.Add(column.Key, Type.GetType((string)column.Value));
+        }
+        foreach (JObject row in (JArray)json["Rows"] ?? new JArray())
+        {
+            var dataRow = table.NewRow();
+            foreach (var cell in row) dataRow[cell.Key] = cell.Value.ToObject(table.Columns[cell.Key].DataType);
+            table.Rows.Add(dataRow);
+        }
+        return table;
     }
 
     public static void SetProperties(object target, JObject json)

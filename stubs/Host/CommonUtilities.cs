@@ -15,3 +15,12 @@ namespace CommonUtilities
         }
     }
 }
+
+namespace CommonUtilities
+{
+    public class MigrateInfo
+    {
+        public string TableSchema { get; set; }
+        public string TableName { get; set; }
+    }
+}

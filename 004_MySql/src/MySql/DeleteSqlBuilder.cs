@@ -80,14 +80,14 @@ public class InsertSqlBuilder
             sqlList.Add(_columnStr);
         }
 
-        // DEFAULT gives "DEFAULT VALUES", VALUE gives "VALUES" plus the values text, and any other
+        // DEFAULT gives "DEFAULT VALUES", VALUES gives "VALUES" plus the values text, and any other
         // option adds the select statement.
         if(_selectValueOption == SelectValueOption.DEFAULT)
         {
             // 指定 DEFAULT VALUES 子句，该子句强制新行只包含其各自数据类型的默认值
             sqlList.Add("DEFAULT VALUES");
         }
-        else if(_selectValueOption == SelectValueOption.VALUE)
+        else if(_selectValueOption == SelectValueOption.VALUES)
         {
             sqlList.Add("VALUES");
             sqlList.Add(_valuesStr);
@@ -120,7 +120,7 @@ public class InsertSqlBuilder
             // 指定 DEFAULT VALUES 子句，该子句强制新行只包含其各自数据类型的默认值
             InsertSqlList.Add("DEFAULT VALUES");
         }
-        else if (_selectValueOption == SelectValueOption.VALUE)
+        else if (_selectValueOption == SelectValueOption.VALUES)
         {
             InsertSqlList.Add("VALUES");
             InsertSqlList.Add(_valuesStr);
@@ -184,7 +184,7 @@ internal class UpdateSqlBuilder
 internal class InsertValuesSqlBuilder : InsertSqlBuilder
 {
     public InsertValuesSqlBuilder(string tableName, Dictionary<string, object> value) : base(tableName: tableName, 
-                                                                                              selectValueOption: (value is null) ? SelectValueOption.DEFAULT: SelectValueOption.VALUE, 
+                                                                                              selectValueOption: (value is null) ? SelectValueOption.DEFAULT: SelectValueOption.VALUES, 
                                                                                               columnStr: new CreateValuesSqlBuilder(value).GetColumnSqlWithQuote(), 
                                                                                               valueStr:new CreateValuesSqlBuilder(value).GetValueSqlWithQuote(true), 
                                                                                               valuesParameters:new CreateValuesSqlBuilder(value).GetValuesParameter(),

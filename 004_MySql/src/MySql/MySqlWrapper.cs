@@ -227,7 +227,7 @@ namespace MySql
                                 REFERENCED_TABLE_SCHEMA = '{0}'";
             try
             {
-                return ConvertToDbRelationInfo(FillData(relationSql));
+                return ConvertToDbRelationInfo(FillData(string.Format(relationSql, _databaseName)));
             }
             catch (Exception)
             {
@@ -247,7 +247,7 @@ namespace MySql
                                 INFORMATION_SCHEMA.KEY_COLUMN_USAGE a 
                                 WHERE
                                 REFERENCED_TABLE_SCHEMA = '{0}'";
-                return ConvertToDbRelationInfo(FillData(relationSql));
+                return ConvertToDbRelationInfo(FillData(string.Format(relationSql, _databaseName)));
             }
         }
 
@@ -777,8 +777,8 @@ namespace MySql
                 // built. Query parameters are added to the command first, then the value
                 // parameters.
                 RemoveRowVersionColumn(newValues);
-                ValuesSqlBuilder builder = new CreateValuesSqlBuilder(newValues).GetColumnValueSqlWithQuote(quoteParams: true);
-                QuerySqlBuilder querysqlsqlBuilder = new CreateQuerySqlBuilder(queryInfo).GetQuerySqlWithQuote(command.Parameters);
+                string builder = new CreateValuesSqlBuilder(newValues).GetColumnValueSqlWithQuote(isParameterList: true);
+                string querysqlsqlBuilder = new CreateQuerySqlBuilder(queryInfo).GetQuerySqlWithQuote(command.Parameters);
                 UpdateSqlBuilder sqlBuilder = new UpdateSqlBuilder(dataTable.TableName,
                     builder,
                     querysqlsqlBuilder, new CreateValuesSqlBuilder(newValues).GetValuesParameter());

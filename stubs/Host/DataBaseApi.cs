@@ -1,0 +1,351 @@
+// Stand-in for the host's SDK: the data-access side that the database wrappers build on. The
+// definitions, options and enums the wrappers read, the utilities base class with its quoting
+// rules, and the wrapper interfaces. Written from what the wrappers call; plain bodies.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using GrapeCity.Forguncy.DataBaseApi.Context;
+
+namespace GrapeCity.Forguncy.DataBaseApi
+{
+    [Flags]
+    public enum CreateObjectOption
+    {
+        None = 0,
+        CreateTableIfNotExists = 1,
+        CreateIndexIfNotExists = 2,
+    }
+
+    public enum ColumnUpdateType
+    {
+        DefaultValue,
+        Unique,
+        Nullable,
+        AutoIncrement,
+    }
+
+    [Flags]
+    public enum ColumnPropertyType
+    {
+        None = 0,
+        Name = 1,
+        DBType = 2,
+        Require = 4,
+        IsUnique = 8,
+        DefaultValue = 16,
+        AutoIncrement = 32,
+        ColumnName = Name,
+        UName = Name,
+        DataType = DBType,
+        Type = DBType,
+        UType = DBType,
+        NullableConstraint = Require,
+        URequire = Require,
+        UniqueConstraint = IsUnique,
+        UIsUnique = IsUnique,
+        UQConstraint = IsUnique,
+        UDefaultValue = DefaultValue,
+    }
+
+    public class FgcCreateTableOptions
+    {
+        public bool AutoCreateID { get; set; }
+        public bool AutoCreateConcurrenceControlColumn { get; set; }
+        public bool AutoCreateUpdateHelpColumn { get; set; }
+        public int AutoFixLength { get; set; } = 4000;
+    }
+
+    public class FgcColumnDefine
+    {
+        public string Name { get; set; }
+        public string DBType { get; set; }
+        public bool Require { get; set; }
+        public bool IsUnique { get; set; }
+        public object DefaultValue { get; set; }
+        public bool AutoIncrement { get; set; }
+        public List<string> UQConstraintNames { get; set; }
+
+        /// <summary>The properties whose values differ from the other definition.</summary>
+        public ColumnPropertyType PropertyDiff(FgcColumnDefine other)
+        {
+            var diff = ColumnPropertyType.None;
+            if (Name != other.Name) diff |= ColumnPropertyType.Name;
+            if (DBType != other.DBType) diff |= ColumnPropertyType.DBType;
+            if (Require != other.Require) diff |= ColumnPropertyType.Require;
+            if (IsUnique != other.IsUnique) diff |= ColumnPropertyType.IsUnique;
+            if (!Equals(DefaultValue?.ToString(), other.DefaultValue?.ToString())) diff |= ColumnPropertyType.DefaultValue;
+            if (AutoIncrement != other.AutoIncrement) diff |= ColumnPropertyType.AutoIncrement;
+            return diff;
+        }
+    }
+
+    public class FgcPrimaryKeyDefine
+    {
+        public string Name { get; set; }
+        public List<string> PrimaryKeys { get; set; } = new List<string>();
+
+        public bool PropertyEquals(FgcPrimaryKeyDefine other) =>
+            other != null && (PrimaryKeys ?? new List<string>()).SequenceEqual(other.PrimaryKeys ?? new List<string>(), StringComparer.OrdinalIgnoreCase);
+    }
+
+    public class FgcSqlSelectStrings
+    {
+        public string OriginalSelectString { get; set; }
+        public string WhereString { get; set; }
+        public string GroupByString { get; set; }
+        public string OrderByString { get; set; }
+        public string TopString { get; set; }
+    }
+
+    public class TopSqlConditionBase
+    {
+        public int TopCount { get; set; }
+    }
+
+    public class OffsetSqlCondition
+    {
+        public int Offset { get; set; }
+    }
+
+    public class FgcRelationInfo
+    {
+        public string FKTable { get; set; }
+        public string FKColumn { get; set; }
+        public string FKTableSchema { get; set; }
+        public string ConstraintName { get; set; }
+        public string PKTable { get; set; }
+        public string PKColumn { get; set; }
+        public string PKTableSchema { get; set; }
+        public string UpdateRule { get; set; }
+        public string DeleteRule { get; set; }
+    }
+
+    public class TableForeignKeyInfo { }
+
+    public class DBTableInfo
+    {
+        public string Name { get; set; }
+        public string Schema { get; set; }
+        public string DBType { get; set; }
+    }
+
+    public class DBViewInfo : DBTableInfo
+    {
+        public bool IsUpdatable { get; set; }
+    }
+
+    public class DBIndexColumn
+    {
+        public string ColumnName { get; set; }
+    }
+
+    public class DBTableIndex
+    {
+        public string Name { get; set; }
+        public List<DBIndexColumn> Columns { get; set; } = new List<DBIndexColumn>();
+    }
+
+    public class ColumnInfo
+    {
+        public string ColumnName { get; set; }
+        public string DataType { get; set; }
+        public Type Type { get; set; }
+    }
+
+    public class FgcAutoGenreatedIDInfo { }
+
+    public class FgcParameterInfo
+    {
+        public string Name { get; set; }
+        public string DataType { get; set; }
+        public int Sequence { get; set; }
+        public ParameterDirection ParDirection { get; set; }
+    }
+
+    public class FgcStoredProcedureInfo
+    {
+        public string Name { get; set; }
+        public string Schema { get; set; }
+        public string NameWithSchema { get; set; }
+        public string SpecificName { get; set; }
+        public string DisplayName { get; set; }
+        public List<FgcParameterInfo> Parameters { get; set; } = new List<FgcParameterInfo>();
+    }
+
+    public interface IStoredProcedureParameter
+    {
+        string Name { get; }
+        string DataType { get; }
+        object Value { get; }
+        ParameterDirection Direction { get; }
+    }
+
+    public class FgcStoredProcedureParameter : IStoredProcedureParameter, ICloneable
+    {
+        public string Name { get; set; }
+        public string DataType { get; set; }
+        public object Value { get; set; }
+        public ParameterDirection Direction { get; set; } = ParameterDirection.Input;
+        public object Clone() => MemberwiseClone();
+    }
+
+    public interface IStoredProcedureResult
+    {
+        DataTable Result { get; }
+        FgcStoredProcedureParameter[] Parameters { get; }
+    }
+
+    public class FgcStoredProcedureResult : IStoredProcedureResult
+    {
+        public DataTable Result { get; set; }
+        public FgcStoredProcedureParameter[] Parameters { get; set; }
+    }
+
+    public class DatabaseHandleResult
+    {
+        public string Sql { get; set; }
+        public string Message { get; set; }
+        public override string ToString() => Sql;
+    }
+
+    public class FgcDbException : Exception
+    {
+        public FgcDbException(string message) : base(message) { }
+    }
+
+    public static class FgcDBNameManager
+    {
+        public const string UpdateHelpColumnTableIndexName = "FGC_UpdateHelp_Index";
+    }
+
+    public interface IDBUtilities
+    {
+        string TableAliasKeyWord { get; }
+        string PreIdentifier { get; }
+        string EndIdentifier { get; }
+        string GetWrapperFullName(string objectName, string schema = null);
+        string GetObjectNameWithSeparator(string objectName);
+    }
+
+    /// <summary>
+    /// Quoting and naming rules of one database; each wrapper's subclass sets its own quotes.
+    /// </summary>
+    public abstract class DBUtilities : IDBUtilities
+    {
+        public virtual string TableAliasKeyWord => "AS";
+        public virtual string PreIdentifier => "\"";
+        public virtual string EndIdentifier => "\"";
+        public virtual string ParameterSymbol => "@";
+        public virtual string DbParameterNamePrefix => "@p";
+        public virtual bool DbParameterNameWithSymbol => true;
+        public virtual bool IsProcessTableConvertHide => false;
+        public virtual bool IsNeedRestartServerAfterStoredProcedureInfoChangedInDataBase => false;
+
+        public virtual string GetObjectNameWithSeparator(string objectName) =>
+            PreIdentifier + objectName?.Replace(EndIdentifier, EndIdentifier + EndIdentifier) + EndIdentifier;
+
+        public virtual string GetWrapperFullName(string objectName, string schema = null) =>
+            string.IsNullOrEmpty(schema) ? GetObjectNameWithSeparator(objectName) : GetObjectNameWithSeparator(schema) + "." + GetObjectNameWithSeparator(objectName);
+
+        public virtual string GetDbParameterName(int index) => DbParameterNamePrefix + index;
+
+        public virtual string GetDefaultCreateViewSql() => "SELECT * FROM {0}";
+
+        public virtual int GetExecuteSqlDefaultParamType() => 0;
+
+        public virtual Dictionary<string, int> GetExecuteSqlParamTypes() => new Dictionary<string, int>();
+
+        protected Dictionary<string, int> LoadDbTypes<T>(List<T> types) where T : Enum =>
+            types.ToDictionary(t => t.ToString(), t => Convert.ToInt32(t));
+
+        public virtual bool IsCurrentTimeStampDefaultValue(string defaultValue)
+        {
+            var text = defaultValue?.Trim().ToLowerInvariant() ?? "";
+            return text.StartsWith("current_timestamp") || text == "now()";
+        }
+
+        /// <summary>The length that a link column's properties carry ("max" for unbounded).</summary>
+        public virtual string GetLinkColumnLength(Hashtable props) => props?["Length"]?.ToString();
+
+        /// <summary>The row's values by column name, leaving out auto-increment and unset columns.</summary>
+        public virtual Dictionary<string, object> GetRowValue(DataRow row, DataTable table)
+        {
+            var values = new Dictionary<string, object>();
+            foreach (DataColumn column in table.Columns)
+            {
+                if (column.AutoIncrement || row.IsNull(column)) continue;
+                values[column.ColumnName] = row[column];
+            }
+            return values;
+        }
+    }
+
+    /// <summary>Which column changes a database allows; each wrapper overrides its rules.</summary>
+    public abstract class DbAbilitySupport
+    {
+        public virtual bool IsColumnSupportChangeDefaultValue(string columnType, object defaultValue, Hashtable props) => true;
+        public virtual bool IsColumnSupportUnique(string columnType, Hashtable props) => true;
+        public virtual bool IsInvalidDataColumnType(string columnType) => false;
+        public virtual bool IsColumnSupportChangeLength(string columnType, string columnCharLength, Hashtable props) => true;
+        public virtual bool IsColumnSupportRequired(string columnType, Hashtable props) => true;
+        public virtual bool IsDbTypeSupportAggregate(string dbType) => true;
+    }
+
+    public interface IMigrateSqlBuilderBase
+    {
+        IEnumerable<string> GetCreateTableSql(string destSchema, string tableName, List<FgcColumnDefine> columnDefines, FgcPrimaryKeyDefine pkDefine);
+        IEnumerable<string> GetRenameTableSql(string destSchema, string oldTableName, string newTableName);
+        IEnumerable<string> GetCreateColumnSql(string destSchema, string tableName, FgcColumnDefine columnDefine);
+        IEnumerable<string> GetMigrateColumnSql(string destSchema, string tableName, FgcColumnDefine oldColumnDefine, FgcColumnDefine newColumnDefine);
+        IEnumerable<string> GetAddPrimaryKeysSql(string destSchema, string tableName, FgcPrimaryKeyDefine oldPrimaryKey, FgcPrimaryKeyDefine newPrimaryKey);
+        IEnumerable<string> GetDropPrimaryKeysSql(string destSchema, string tableName, FgcPrimaryKeyDefine oldPrimaryKey, FgcPrimaryKeyDefine newPrimaryKey);
+        IEnumerable<string> GetCreateViewSql(string destSchema, string viewName, string createSql);
+        IEnumerable<string> GetMigrateViewSql(string destSchema, string oldViewName, string newViewName, string createSql);
+        IEnumerable<string> GetCreateStoredProcedureSql(string destSchema, string storedProcedureName, string createDefinition);
+        IEnumerable<string> GetMigrateStoredProcedureSql(string destSchema, string oldStoredProcedureName, string newStoredProcedureName, string createDefinition);
+    }
+
+    public interface IFormulaSqlTranslator { }
+
+    public interface ISupportLog
+    {
+        List<DatabaseHandleResult> Logs { get; set; }
+    }
+
+    public interface IDataBaseWrapper : IDisposable
+    {
+        string DatabaseWrapperType { get; }
+        string DataProviderName { get; }
+        DataBasePluginConfig DataBaseConfigContext { get; set; }
+        string LanguageContext { get; set; }
+        ISqlTranslatorContext SqlTranslatorContext { get; set; }
+    }
+
+    public interface ITableBasicEditable { }
+
+    public interface ITableSchemaEditable { }
+
+    public interface ISupportAddRowVersionColumn
+    {
+        void AddRowVersionColumn(string tableSchema, string tableName, string columnName, Type type);
+    }
+
+    public interface ITableExtensionMethod { }
+
+    public interface IUTSupport { }
+
+    public interface IAutoIDGeneratorDataBaseHelper
+    {
+        ColumnInfo GetColumnInfoFromDb(string tableSchema, string tableName, string columnName);
+    }
+
+    public interface IBuiltInDataBaseMethod { }
+
+    public class DataBasePluginConfig
+    {
+        public Dictionary<string, string> Settings { get; set; } = new Dictionary<string, string>();
+    }
+}

@@ -1,0 +1,557 @@
+// Stand-in for the host's SDK: the base class of the database wrappers and the host's helpers
+// around ADO.NET. The host creates a wrapper with its connection string, sets its contexts and calls
+// its members; the members a wrapper only calls do the plain ADO.NET work here over the wrapper's
+// own CreateConnection/CreateCommand/CreateAdapter and its DBUtilities quotes.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using GrapeCity.Forguncy.DataBaseApi.Context;
+using GrapeCity.Forguncy.Log;
+
+namespace GrapeCity.Forguncy.DataBaseApi
+{
+    public abstract class DataWrapperBase : IDisposable
+    {
+        protected static readonly Regex _dataTypeFilterRegex = new Regex(@"\(([0-9])\)", RegexOptions.Compiled);
+
+        private readonly Dictionary<string, DataTable> _schemaCache = new Dictionary<string, DataTable>(StringComparer.OrdinalIgnoreCase);
+
+        protected DataWrapperBase(string connectionString, Guid id)
+        {
+            ConnectionString = connectionString;
+            Id = id;
+        }
+
+        public Guid Id { get; }
+        public string ConnectionString { get; set; }
+        public List<DatabaseHandleResult> Logs { get; set; } = new List<DatabaseHandleResult>();
+        public object LastInsertId { get; set; }
+        public Dictionary<string, object> LastInsertValues { get; set; }
+        public ISqlTranslatorContext SqlTranslatorContext { get; set; }
+        public IAutoIDGeneratorContext AutoIDContext { get; set; }
+        public DataBasePluginConfig DataBaseConfigContext { get; set; }
+        public string LanguageContext { get; set; }
+        public virtual string DatabaseWrapperType => GetType().Name;
+        public virtual string DataProviderName => GetType().Namespace;
+        public bool SettingParameterTypeWhenUpdate { get; set; }
+
+        protected IDictionary<string, string> BaseCommonlyStatements { get; } = new Dictionary<string, string>
+        {
+            ["SELECT"] = "SELECT * FROM {0}",
+        };
+
+        public abstract DbConnection CreateConnection(string connectionStr);
+        public abstract DbCommand CreateCommand();
+        public abstract DbDataAdapter CreateAdapter(DbCommand cmd);
+        protected abstract IDBUtilities GetDBUtilities();
+
+        public virtual DbConnection GetConnection() => null;
+        public virtual string EnsureTableSchema(string tableSchema) => tableSchema;
+        public virtual void BeginTransaction(IsolationLevel? isolationLevel = null, bool closeFk = false) { }
+        public virtual void CommitTransaction() { }
+        public virtual void RollbackTransaction() { }
+        public virtual void SwitchIdentityInsertSetting(bool Open, string tableSchema, string tableName, List<string> columnNames = null) { }
+        public virtual bool CheckDataTableRowVersion(string tableName, string tableSchema, string rowVersionName) => true;
+        protected virtual string GetAllTriggersSql() => null;
+
+        protected virtual void SqlErrorHandler(DbException dbEx) => throw dbEx;
+
+        protected virtual Type GetDotNetTypeByParamType(int paramType) => typeof(string);
+
+        public virtual DbParameter CreateDBDbParameter(string name, object value, ColumnInfo columnInfo)
+        {
+            var parameter = CreateCommand().CreateParameter();
+            parameter.ParameterName = name;
+            parameter.Value = value ?? DBNull.Value;
+            return parameter;
+        }
+
+        /// <summary>Converts an ExecuteSql argument to the .NET type of its database type code.</summary>
+        protected object ConvertParameterValue(object value, string name, int paramType) =>
+            value == null ? DBNull.Value : ForguncyCoreUtilities.SuperConverter.Convert(value, GetDotNetTypeByParamType(paramType));
+
+        // ---- plain ADO.NET work ----
+
+        protected void BuildCommand(DbCommand command, string sql, IEnumerable<DbParameter> parameters)
+        {
+            command.CommandText = sql;
+            command.Parameters.Clear();
+            if (parameters != null)
+            {
+                foreach (var parameter in parameters) command.Parameters.Add(parameter);
+            }
+        }
+
+        public DataTable FillData(string sql, DataTable table = null, IEnumerable<DbParameter> parameters = null)
+        {
+            table ??= new DataTable();
+            try
+            {
+                using var command = CreateCommand();
+                BuildCommand(command, sql, parameters);
+                using var adapter = CreateAdapter(command);
+                adapter.ForguncyFill(table, Logs);
+            }
+            catch (DbException e)
+            {
+                SqlErrorHandler(e);
+            }
+            return table;
+        }
+
+        public int ExecuteNonQueryCommand(string sql, IEnumerable<DbParameter> parameters = null)
+        {
+            try
+            {
+                using var command = CreateCommand();
+                BuildCommand(command, sql, parameters);
+                return command.ForguncyExecuteNonQuery(Logs);
+            }
+            catch (DbException e)
+            {
+                SqlErrorHandler(e);
+                throw;
+            }
+        }
+
+        /// <summary>Runs custom SQL: a query gives its rows as a table, anything else the affected count.</summary>
+        protected async Task<object> DoSqlExecutionAsync(string sql, DbParameter[] parameters, int secondTimeout)
+        {
+            try
+            {
+                using var command = CreateCommand();
+                BuildCommand(command, sql, parameters);
+                command.CommandTimeout = secondTimeout;
+                using var reader = await command.ForguncyExecuteReaderAsync(Logs);
+                if (reader.FieldCount == 0)
+                {
+                    return reader.RecordsAffected;
+                }
+                var table = new DataTable();
+                table.Load(reader);
+                return table;
+            }
+            catch (DbException e)
+            {
+                SqlErrorHandler(e);
+                throw;
+            }
+        }
+
+        public List<DbParameter> CreateParameterCollection() => new List<DbParameter>();
+
+        public string GetTableNameString(string tableName, string tableSchema) =>
+            GetDBUtilities().GetWrapperFullName(tableName, EnsureTableSchema(tableSchema));
+
+        public string GetFieldNameString(string fieldName) => GetDBUtilities().GetObjectNameWithSeparator(fieldName);
+
+        protected string GetDbParameterName(int index) => (GetDBUtilities() as DBUtilities)?.GetDbParameterName(index) ?? "@p" + index;
+
+        /// <summary>Each dictionary matches a row on all its columns; the dictionaries are OR'ed.</summary>
+        public string GetWhereString(string tableSchema, string tableName, List<Dictionary<string, object>> query, ICollection<DbParameter> parameters)
+        {
+            var types = GetTableDataTypeInfo(tableName, tableSchema);
+            var ors = new List<string>();
+            foreach (var row in query)
+            {
+                var ands = new List<string>();
+                foreach (var item in row)
+                {
+                    if (item.Value == null || item.Value == DBNull.Value)
+                    {
+                        ands.Add(GetFieldNameString(item.Key) + " IS NULL");
+                        continue;
+                    }
+                    var name = GetDbParameterName(parameters.Count);
+                    types.TryGetValue(item.Key, out var info);
+                    parameters.Add(CreateDBDbParameter(name, item.Value, info ?? new ColumnInfo { ColumnName = item.Key }));
+                    ands.Add(GetFieldNameString(item.Key) + " = " + name);
+                }
+                ors.Add("(" + string.Join(" AND ", ands) + ")");
+            }
+            return string.Join(" OR ", ors);
+        }
+
+        protected string GetInsertSql(DataTable table, DataRow row, ICollection<DbParameter> parameters, string tableSchema, Dictionary<string, ColumnInfo> columnTypes)
+        {
+            var values = (GetDBUtilities() as DBUtilities)?.GetRowValue(row, table) ?? new Dictionary<string, object>();
+            RemoveRowVersionColumn(values);
+            var names = new List<string>();
+            foreach (var item in values)
+            {
+                var name = GetDbParameterName(parameters.Count);
+                columnTypes.TryGetValue(item.Key, out var info);
+                parameters.Add(CreateDBDbParameter(name, item.Value, info ?? new ColumnInfo { ColumnName = item.Key }));
+                names.Add(name);
+            }
+            return $"INSERT INTO {GetTableNameString(table.TableName, tableSchema)} ({string.Join(",", values.Keys.Select(GetFieldNameString))}) VALUES ({string.Join(",", names)})";
+        }
+
+        protected void RemoveRowVersionColumn(Dictionary<string, object> values)
+        {
+            values?.Remove("FGC_Rowversion");
+        }
+
+        /// <summary>The table's columns as the database reports them, cached until the table changes.</summary>
+        public DataTable GetDataTableSchema(string tableName, string tableSchema)
+        {
+            var key = EnsureTableSchema(tableSchema) + "." + tableName;
+            if (!_schemaCache.TryGetValue(key, out var schema))
+            {
+                schema = GetTableDefine(tableSchema, tableName);
+                _schemaCache[key] = schema;
+            }
+            return schema;
+        }
+
+        public void UpdateTableSchemaCache(string tableName, string tableSchema)
+        {
+            _schemaCache.Remove(EnsureTableSchema(tableSchema) + "." + tableName);
+        }
+
+        public Dictionary<string, ColumnInfo> GetTableDataTypeInfo(string tableName, string tableSchema)
+        {
+            var result = new Dictionary<string, ColumnInfo>(StringComparer.OrdinalIgnoreCase);
+            if (tableName == null) return result;
+            foreach (DataColumn column in GetDataTableSchema(tableName, tableSchema).Columns)
+            {
+                result[column.ColumnName] = new ColumnInfo { ColumnName = column.ColumnName, DataType = column.GetColumnDBType(), Type = column.DataType };
+            }
+            return result;
+        }
+
+        public ColumnInfo GetColumnInfoFromDb(string tableSchema, string tableName, string columnName)
+        {
+            GetTableDataTypeInfo(tableName, tableSchema).TryGetValue(columnName, out var info);
+            return info;
+        }
+
+        /// <summary>Reads back the row just inserted, by its auto-increment column, else its values.</summary>
+        protected Dictionary<string, object> ReturningValues(string tableSchema, string tableName, List<string> queryColumns)
+        {
+            var schema = GetDataTableSchema(tableName, tableSchema);
+            var key = schema.Columns.Cast<DataColumn>().FirstOrDefault(c => c.AutoIncrement);
+            var query = key != null && LastInsertId != null
+                ? new Dictionary<string, object> { [key.ColumnName] = LastInsertId }
+                : LastInsertValues;
+            var parameters = new List<DbParameter>();
+            var sql = GetSelectCommand(tableName, tableSchema, query, parameters, 1, queryColumns);
+            var table = FillData(sql, null, parameters);
+            return table.Rows.Count == 0 ? null : table.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => table.Rows[0][c]);
+        }
+
+        protected virtual string GetSelectColumnNamesString(string tableName, string tableSchema, List<string> columns = null) =>
+            columns == null ? "*" : string.Join(",", columns.Select(GetFieldNameString));
+
+        protected virtual string GetSelectCommand(string tableName, string tableSchema, Dictionary<string, object> queryInfos, ICollection<DbParameter> parameters, int? maxCount = null, List<string> columns = null)
+        {
+            var sql = $"SELECT {GetSelectColumnNamesString(tableName, tableSchema, columns)} FROM {GetTableNameString(tableName, tableSchema)}";
+            if (queryInfos != null && queryInfos.Count > 0)
+            {
+                sql += " WHERE " + GetWhereString(tableSchema, tableName, new List<Dictionary<string, object>> { queryInfos }, parameters);
+            }
+            return sql;
+        }
+
+        /// <summary>The SELECT part of a CREATE VIEW statement.</summary>
+        protected string GetPureViewSelectSql(string viewDefinition)
+        {
+            var match = Regex.Match(viewDefinition ?? "", @"\bAS\s+(SELECT\b.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            return match.Success ? match.Groups[1].Value.Trim() : viewDefinition;
+        }
+
+        protected List<FgcRelationInfo> ConvertToDbRelationInfo(DataTable table)
+        {
+            string Text(DataRow row, string column) => table.Columns.Contains(column) && row[column] != DBNull.Value ? row[column].ToString() : null;
+            return table.Rows.Cast<DataRow>().Select(row => new FgcRelationInfo
+            {
+                FKTable = Text(row, "FKTable"),
+                FKColumn = Text(row, "FKColumn"),
+                FKTableSchema = Text(row, "FK_TABLE_SCHEMA"),
+                ConstraintName = Text(row, "ConstraintName"),
+                PKTable = Text(row, "PKTable"),
+                PKColumn = Text(row, "PKColumn"),
+                PKTableSchema = Text(row, "PK_TABLE_SCHEMA"),
+                UpdateRule = Text(row, "UPDATE_RULE"),
+                DeleteRule = Text(row, "DELETE_RULE"),
+            }).ToList();
+        }
+
+        // ---- the members wrappers override; the host calls them ----
+
+        public virtual List<FgcRelationInfo> GetRelationTable() => new List<FgcRelationInfo>();
+
+        public abstract DataTable GetTableDefine(string tableSchema, string tableName);
+
+        public abstract bool IsTableExist(string tableSchema, string tableName);
+
+        public virtual string GetTableRowVersionColumn(string tableName, string tableSchema, string rowVersionDataType = "timestamp") => null;
+
+        public virtual DataTable GetAllData(string tableSchema, string tableName) =>
+            FillData($"SELECT * FROM {GetTableNameString(tableName, tableSchema)}");
+
+        public virtual void CreateTable(string tableSchema, DataTable dataTable, FgcCreateTableOptions options = null, CreateObjectOption createObjectOption = CreateObjectOption.CreateTableIfNotExists | CreateObjectOption.CreateIndexIfNotExists) { }
+
+        public virtual async Task DeleteRowAsync(string tableSchema, string tableName, List<Dictionary<string, object>> query)
+        {
+            var parameters = CreateParameterCollection();
+            var where = GetWhereString(tableSchema, tableName, query, parameters);
+            using var command = CreateCommand();
+            BuildCommand(command, $"DELETE FROM {GetTableNameString(tableName, tableSchema)} WHERE {where}", parameters);
+            try
+            {
+                await command.ForguncyExecuteNonQueryAsync(Logs);
+            }
+            catch (DbException e)
+            {
+                SqlErrorHandler(e);
+                throw;
+            }
+        }
+
+        public virtual async Task InsertRowAsync(string tableSchema, string tableName, Dictionary<string, object> rowValue, Dictionary<string, string> typeDic)
+        {
+            var table = GetDataTableSchema(tableName, tableSchema).Clone();
+            var row = table.NewRow();
+            foreach (var item in rowValue) row[item.Key] = item.Value ?? DBNull.Value;
+            var parameters = CreateParameterCollection();
+            using var command = CreateCommand();
+            BuildCommand(command, GetInsertSql(table, row, parameters, tableSchema, GetTableDataTypeInfo(tableName, tableSchema)), parameters);
+            await command.ForguncyExecuteNonQueryAsync(Logs);
+        }
+
+        public virtual async Task<Dictionary<string, object>> InsertRowAsync(DataRow row, string tableSchema, bool getJustInsertedRow, List<string> queryColumnsList, Dictionary<string, FgcAutoGenreatedIDInfo> autoGenreatedIDInfos)
+        {
+            var values = (GetDBUtilities() as DBUtilities)?.GetRowValue(row, row.Table) ?? new Dictionary<string, object>();
+            await InsertRowAsync(tableSchema, row.Table.TableName, values, null);
+            return getJustInsertedRow ? ReturningValues(tableSchema, row.Table.TableName, queryColumnsList) : null;
+        }
+
+        /// <summary>Inserts the rows in one go; gives null when all went in, else the error message.</summary>
+        public Task<string> InsertRowsAsync(string tableSchema, string tableName, List<Dictionary<string, object>> rowValues) =>
+            InsertRowsAsync(tableSchema, tableName, rowValues, null);
+
+        protected virtual async Task<string> InsertRowsAsync(string tableSchema, string tableName, List<Dictionary<string, object>> rowValues, Dictionary<string, string> typeDic, bool isSwitchIdentitySetting = false, bool isIdentityInsertOn = true)
+        {
+            foreach (var rowValue in rowValues) await InsertRowAsync(tableSchema, tableName, rowValue, typeDic);
+            return null;
+        }
+
+        public virtual async Task InsertRowsAsync(List<DataRow> rows, string tableSchema, Action<int> reportProgress = null)
+        {
+            foreach (var row in rows) await InsertRowAsync(row, tableSchema, false, null, null);
+        }
+
+        public virtual async Task<int> UpdateRowAsync(DataTable dataTable, Dictionary<string, object> newValues, List<Dictionary<string, object>> queryInfo, string tableSchema = null)
+        {
+            var parameters = CreateParameterCollection();
+            var sets = new List<string>();
+            foreach (var item in newValues)
+            {
+                var name = GetDbParameterName(parameters.Count);
+                parameters.Add(CreateDBDbParameter(name, item.Value, new ColumnInfo { ColumnName = item.Key }));
+                sets.Add(GetFieldNameString(item.Key) + " = " + name);
+            }
+            var where = GetWhereString(tableSchema, dataTable.TableName, queryInfo, parameters);
+            using var command = CreateCommand();
+            BuildCommand(command, $"UPDATE {GetTableNameString(dataTable.TableName, tableSchema)} SET {string.Join(",", sets)} WHERE {where}", parameters);
+            return await command.ForguncyExecuteNonQueryAsync(Logs);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing) { }
+    }
+
+    /// <summary>The host's cache of user-chosen row-version columns; plain, per process.</summary>
+    public static class TableRowVersionColumnCache
+    {
+        private static readonly Dictionary<string, string> Cache = new Dictionary<string, string>();
+
+        public static void SetCachedRowVersionColumn(string connectionString, string tableName, string tableSchema, string columnName) =>
+            Cache[connectionString + "|" + tableSchema + "|" + tableName] = columnName;
+
+        public static string GetCachedRowVersionColumn(string connectionString, string tableName, string tableSchema) =>
+            Cache.TryGetValue(connectionString + "|" + tableSchema + "|" + tableName, out var name) ? name : null;
+    }
+
+    public static class DataAccessUtilities
+    {
+        /// <summary>No user has chosen a row-version column here, so null.</summary>
+        public static string GetCachedUserRowVersionColumnName(string tableName, string tableSchema, string connectionString, string databaseWrapperType) => null;
+
+        /// <summary>The columns to read back after a change: all the table's columns.</summary>
+        public static List<string> GetQueryColumns(DataTable table, string tableSchema, string connectionString, string databaseWrapperType) =>
+            table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+    }
+
+    /// <summary>The host's ADO.NET calls: the plain call, with its SQL added to the wrapper's log.</summary>
+    public static class DbExtensions
+    {
+        private static void Log(DbCommand command, List<DatabaseHandleResult> logs) =>
+            logs?.Add(new DatabaseHandleResult { Sql = command.CommandText });
+
+        public static int ForguncyExecuteNonQuery(this DbCommand command, List<DatabaseHandleResult> logs)
+        {
+            Log(command, logs);
+            return command.ExecuteNonQuery();
+        }
+
+        public static Task<int> ForguncyExecuteNonQueryAsync(this DbCommand command, List<DatabaseHandleResult> logs)
+        {
+            Log(command, logs);
+            return command.ExecuteNonQueryAsync();
+        }
+
+        public static Task<object> ForguncyExecuteScalarAsync(this DbCommand command, List<DatabaseHandleResult> logs)
+        {
+            Log(command, logs);
+            return command.ExecuteScalarAsync();
+        }
+
+        public static Task<DbDataReader> ForguncyExecuteReaderAsync(this DbCommand command, List<DatabaseHandleResult> logs)
+        {
+            Log(command, logs);
+            return command.ExecuteReaderAsync();
+        }
+
+        public static int ForguncyFill(this DbDataAdapter adapter, DataTable table, List<DatabaseHandleResult> logs)
+        {
+            Log(adapter.SelectCommand, logs);
+            return adapter.Fill(table);
+        }
+
+        public static DataTable ForguncyFillSchema(this DbDataAdapter adapter, DataTable table, SchemaType schemaType, List<DatabaseHandleResult> logs)
+        {
+            Log(adapter.SelectCommand, logs);
+            return adapter.FillSchema(table, schemaType);
+        }
+    }
+
+    public static class DbCommonHelper
+    {
+        public static bool CreateForEFCore { get; set; }
+
+        /// <summary>A copy of the table whose text columns without a length get the limit.</summary>
+        public static DataTable GetAutoFitColumnTable(DataTable dataTable, int limit)
+        {
+            var copy = dataTable.Clone();
+            foreach (DataColumn column in copy.Columns)
+            {
+                if (column.DataType == typeof(string) && column.MaxLength <= 0) column.MaxLength = limit;
+            }
+            return copy;
+        }
+
+        /// <summary>The name with the first number appended that the set does not hold: ID1, ID2, …</summary>
+        public static string GetDefaultName(string name, ICollection<string> names)
+        {
+            var i = 1;
+            while (names.Contains(name + i)) i++;
+            return name + i;
+        }
+
+        public static void Insert(this DataColumnCollection columns, int index, DataColumn column)
+        {
+            columns.Add(column);
+            column.SetOrdinal(index);
+        }
+    }
+
+    /// <summary>The host's column metadata, kept in the column's extended properties.</summary>
+    public static class DataColumnExtensions
+    {
+        public static string GetColumnDBType(this DataColumn column) => column.ExtendedProperties["ColumnDBType"] as string;
+
+        /// <summary>Stores the column's database type from an INFORMATION_SCHEMA-like row, e.g. varchar(50).</summary>
+        public static void SetColumnDBType(this DataColumn column, DataRow row)
+        {
+            string Text(string name) => row.Table.Columns.Contains(name) && row[name] != DBNull.Value ? row[name].ToString() : null;
+            var type = Text("DATA_TYPE");
+            var length = Text("CHARACTER_LENGTH");
+            var precision = Text("NUMERIC_PRECISION");
+            var scale = Text("NUMERIC_SCALE");
+            if (!string.IsNullOrEmpty(length)) type += "(" + (length == "-1" ? "max" : length) + ")";
+            else if (!string.IsNullOrEmpty(precision) && precision != "0" && type != null && (type.Contains("decimal") || type.Contains("numeric")))
+                type += "(" + precision + (string.IsNullOrEmpty(scale) ? "" : "," + scale) + ")";
+            column.ExtendedProperties["ColumnDBType"] = type;
+        }
+
+        public static bool GetUnique(this DataColumn column) => column.ExtendedProperties["ForguncyUnique"] as string == "true";
+
+        public static void SetUnique(this DataColumn column, bool unique) => column.ExtendedProperties["ForguncyUnique"] = unique ? "true" : "false";
+
+        public static bool IsColumnSupportChangeLength(this DataColumn column) =>
+            column.DataType == typeof(string) && Regex.IsMatch(column.GetColumnDBType() ?? "varchar", "char", RegexOptions.IgnoreCase);
+
+        /// <summary>Sets the length in the column's database type, e.g. varchar(50) to varchar(80).</summary>
+        public static void ChangeColumnNameLength(this DataColumn column, string length)
+        {
+            var type = column.GetColumnDBType() ?? "varchar";
+            column.ExtendedProperties["ColumnDBType"] = Regex.Replace(type, @"\(.*\)$", "") + "(" + length + ")";
+            if (int.TryParse(length, out var max)) column.MaxLength = max;
+        }
+    }
+}
+
+namespace GrapeCity.Forguncy.Log
+{
+    using Microsoft.Extensions.Logging;
+
+    /// <summary>The host's log, here written to standard error.</summary>
+    public static class Logger
+    {
+        public static void Exception(Exception exception, string message = null, LogLevel level = LogLevel.Error) =>
+            Console.Error.WriteLine($"{level}: {message} {exception.Message}");
+    }
+}
+
+namespace ForguncyCoreUtilities
+{
+    public static class SuperConverter
+    {
+        /// <summary>Converts a value to the type; null and DBNull stay null.</summary>
+        public static object Convert(object value, Type type)
+        {
+            if (value == null || value == DBNull.Value || type == null) return null;
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            if (type.IsInstanceOfType(value)) return value;
+            if (type == typeof(TimeSpan)) return TimeSpan.Parse(value.ToString());
+            if (type == typeof(Guid)) return Guid.Parse(value.ToString());
+            if (type == typeof(bool) && value is string text && (text == "0" || text == "1")) return text == "1";
+            if (type.IsEnum) return Enum.Parse(type, value.ToString(), true);
+            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    public static class TypeUtilities
+    {
+        private static readonly Type[] Integers = { typeof(byte), typeof(sbyte), typeof(short), typeof(ushort), typeof(int), typeof(uint), typeof(long), typeof(ulong) };
+        private static readonly Type[] Decimals = { typeof(float), typeof(double), typeof(decimal) };
+
+        public static bool IsInteger(this Type type) => Integers.Contains(type);
+        public static bool IsDecimal(this Type type) => Decimals.Contains(type);
+        public static bool IsNumber(this Type type) => type.IsInteger() || type.IsDecimal();
+        public static bool IsEmpty(this object value) => value == null || value == DBNull.Value || value as string == "";
+    }
+}
+
+namespace Forguncy
+{
+    // The host's shared namespace, opened by the wrappers' using lines.
+    internal static class NamespaceAnchor { }
+}
+
+namespace GrapeCity.Forguncy.ServerApi
+{
+    // The host's server API namespace, opened by the wrappers' using lines.
+    internal static class NamespaceAnchor { }
+}
