@@ -17,12 +17,14 @@ namespace GrapeCity.Forguncy.DataBaseApi
         None = 0,
         CreateTableIfNotExists = 1,
         CreateIndexIfNotExists = 2,
+        ThrowErrorWithNewNameIfNameConflict = 4,
     }
 
     public enum ColumnUpdateType
     {
         DefaultValue,
         Unique,
+        Required,
         Nullable,
         AutoIncrement,
     }
@@ -66,6 +68,9 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public bool IsUnique { get; set; }
         public object DefaultValue { get; set; }
         public bool AutoIncrement { get; set; }
+        public long AutoIncrementSeed { get; set; } = 1;
+        public long AutoIncrementStep { get; set; } = 1;
+        public bool IsPrimaryKey { get; set; }
         public List<string> UQConstraintNames { get; set; }
 
         /// <summary>The properties whose values differ from the other definition.</summary>
@@ -86,6 +91,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
     {
         public string Name { get; set; }
         public List<string> PrimaryKeys { get; set; } = new List<string>();
+        public List<string> PKConstraintNames { get; set; }
 
         public bool PropertyEquals(FgcPrimaryKeyDefine other) =>
             other != null && (PrimaryKeys ?? new List<string>()).SequenceEqual(other.PrimaryKeys ?? new List<string>(), StringComparer.OrdinalIgnoreCase);
@@ -135,6 +141,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
     public class DBViewInfo : DBTableInfo
     {
         public bool IsUpdatable { get; set; }
+        public string CreateViewSql { get; set; }
     }
 
     public class DBIndexColumn
@@ -147,15 +154,6 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public string Name { get; set; }
         public List<DBIndexColumn> Columns { get; set; } = new List<DBIndexColumn>();
     }
-
-    public class ColumnInfo
-    {
-        public string ColumnName { get; set; }
-        public string DataType { get; set; }
-        public Type Type { get; set; }
-    }
-
-    public class FgcAutoGenreatedIDInfo { }
 
     public class FgcParameterInfo
     {
@@ -211,15 +209,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public override string ToString() => Sql;
     }
 
+
     public class FgcDbException : Exception
     {
         public FgcDbException(string message) : base(message) { }
     }
 
-    public static class FgcDBNameManager
-    {
-        public const string UpdateHelpColumnTableIndexName = "FGC_UpdateHelp_Index";
-    }
 
     public interface IDBUtilities
     {
@@ -243,6 +238,16 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool DbParameterNameWithSymbol => true;
         public virtual bool IsProcessTableConvertHide => false;
         public virtual bool IsNeedRestartServerAfterStoredProcedureInfoChangedInDataBase => false;
+        public virtual bool IsAutoDisableTrigger => false;
+        public virtual bool ConvertProcessTableToLowerCase => false;
+        public virtual bool IsAddTableSchemaWhenConvertTableOrView => false;
+        public virtual bool IsStoredProcedureSupportReturnSet => false;
+        public virtual bool IsTableSchemaSameWithConnectedTableInSQLTemplate => false;
+        public virtual string GetDisableTriggerSQL(string tableName) => null;
+        public virtual string GetEnableTriggerSQL(string tableName) => null;
+        public virtual string GetJoinColumnNames(IList<string> viewCol) => string.Join(",", viewCol.Select(GetObjectNameWithSeparator));
+
+        protected string FixDoubleQuotation(string name) => name?.Replace("\"", "\"\"");
 
         public virtual string GetObjectNameWithSeparator(string objectName) =>
             PreIdentifier + objectName?.Replace(EndIdentifier, EndIdentifier + EndIdentifier) + EndIdentifier;
@@ -292,6 +297,8 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool IsColumnSupportChangeLength(string columnType, string columnCharLength, Hashtable props) => true;
         public virtual bool IsColumnSupportRequired(string columnType, Hashtable props) => true;
         public virtual bool IsDbTypeSupportAggregate(string dbType) => true;
+        public virtual bool IsSupportInsertColumn => true;
+        public virtual bool IsSupportRowVersionColumn => true;
     }
 
     public interface IMigrateSqlBuilderBase
@@ -339,6 +346,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
     public interface IAutoIDGeneratorDataBaseHelper
     {
+        string TableAliasKeyWord { get; }
         ColumnInfo GetColumnInfoFromDb(string tableSchema, string tableName, string columnName);
     }
 
@@ -347,5 +355,21 @@ namespace GrapeCity.Forguncy.DataBaseApi
     public class DataBasePluginConfig
     {
         public Dictionary<string, string> Settings { get; set; } = new Dictionary<string, string>();
+    }
+}
+
+namespace GrapeCity.Forguncy.DataBaseApi.Exceptions
+{
+    // The host's database exceptions namespace; FgcDbException stands in DataBaseApi, where the
+    // wrappers without this using line read it.
+    internal static class NamespaceAnchor { }
+}
+
+namespace ForguncyCoreUtilities
+{
+    // Some wrappers name the host's naming rules by this namespace, others by DataBaseApi.
+    public static class FgcDBNameManager
+    {
+        public const string UpdateHelpColumnTableIndexName = "FGC_UpdateHelp_Index";
     }
 }

@@ -1456,7 +1456,7 @@ ON table1.column1=table2.column2...",
             return string.Format(" select {0} from {1} as {2} limit 1 ", formulaFieldSQL, sourceTableName, aliases);
         }
 
-        public bool CheckDataTableRowVersion(string tableName, string tableSchema, string rowVersionName)
+        public override bool CheckDataTableRowVersion(string tableName, string tableSchema, string rowVersionName)
         {
             var dt = GetDataTableSchema(tableName, tableSchema);
             return dt.Columns.Contains(rowVersionName);

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using GrapeCity.Forguncy.DataBaseApi;
+using PgWrapper = PostgreSql.PostgreSqlWrapper;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // Runs the wrapper as the host does: created with the connection string, contexts set by the start.
+    public class PostgreSqlWrapperTests
+    {
+        static readonly string Connection = Environment.GetEnvironmentVariable("BACKEND_POSTGRES")
+            ?? "Host=127.0.0.1;Database=backend_test;Username=backend;Password=backend";
+
+        static PgWrapper WithTable(string name)
+        {
+            var wrapper = new PgWrapper(Connection);
+            Program.SetHostContexts(wrapper);
+            wrapper.ExecuteNonQueryCommand($"DROP TABLE IF EXISTS \"{name}\" CASCADE");
+            var table = new DataTable(name);
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Age", typeof(int));
+            wrapper.CreateTable("", table, new FgcCreateTableOptions { AutoCreateID = true });
+            return wrapper;
+        }
+
+        static Dictionary<string, object> Row(string name, int age) => new Dictionary<string, object> { ["Name"] = name, ["Age"] = age };
+
+        [Fact]
+        public void CreatedTableIsListedWithItsColumnsChanged()
+        {
+            using var wrapper = WithTable("pg_define");
+            Assert.Contains(wrapper.GetDBAllTableInfo(), t => t.Name == "pg_define");
+            wrapper.AddColumn("", "pg_define", new DataColumn("City", typeof(string)));
+            wrapper.ChangeColumnName("", "pg_define", "City", "Town");
+            var define = wrapper.GetTableDefine("", "pg_define");
+            Assert.Equal(new[] { "ID", "Name", "Age", "Town" }, define.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.True(define.Columns["ID"].AutoIncrement);
+            wrapper.DeleteTable("", "pg_define");
+            Assert.False(wrapper.IsTableExist("", "pg_define"));
+        }
+
+        [Fact]
+        public async Task RowsAreInsertedUpdatedAndDeleted()
+        {
+            using var wrapper = WithTable("pg_rows");
+            Assert.Null(await wrapper.InsertRowsAsync("", "pg_rows", new List<Dictionary<string, object>> { Row("Ann", 30), Row("Bob", 40), Row("Cy", 50) }));
+            Assert.Equal(1, await wrapper.UpdateRowAsync(new DataTable("pg_rows"), new Dictionary<string, object> { ["Age"] = 31 }, new List<Dictionary<string, object>> { new() { ["Name"] = "Ann" } }, ""));
+            await wrapper.DeleteRowAsync("", "pg_rows", new List<Dictionary<string, object>> { new() { ["Name"] = "Bob" } });
+            var rows = wrapper.GetAllData("", "pg_rows").Rows.Cast<DataRow>().OrderBy(r => r["ID"]).Select(r => $"{r["ID"]}:{r["Name"]}:{r["Age"]}");
+            Assert.Equal(new[] { "1:Ann:31", "3:Cy:50" }, rows);
+        }
+
+        [Fact]
+        public async Task CustomSqlRunsAndABadColumnGivesTheError()
+        {
+            using var wrapper = WithTable("pg_sql");
+            await wrapper.ExecuteSqlAsync("INSERT INTO pg_sql (\"Name\", \"Age\") VALUES (@n, 5)", new Dictionary<string, (object, int?)> { ["n"] = ("Ann", null) }, 30);
+            var table = (DataTable)await wrapper.ExecuteSqlAsync("SELECT \"Name\" FROM pg_sql", new Dictionary<string, (object, int?)>(), 30);
+            Assert.Equal("Ann", table.Rows[0][0]);
+            await Assert.ThrowsAnyAsync<Exception>(() => wrapper.ExecuteSqlAsync("SELECT \"Nope\" FROM pg_sql", new Dictionary<string, (object, int?)>(), 30));
+        }
+    }
+}
