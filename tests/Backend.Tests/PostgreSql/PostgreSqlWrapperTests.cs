@@ -63,5 +63,50 @@ namespace Backend.Tests
             Assert.Equal("Ann", table.Rows[0][0]);
             await Assert.ThrowsAnyAsync<Exception>(() => wrapper.ExecuteSqlAsync("SELECT \"Nope\" FROM pg_sql", new Dictionary<string, (object, int?)>(), 30));
         }
+
+        [Fact]
+        public async Task ARolledBackInsertLeavesNoRow()
+        {
+            using var wrapper = WithTable("pg_rollback");
+            wrapper.BeginTransaction();
+            await wrapper.InsertRowAsync("", "pg_rollback", Row("Ann", 1), null);
+            wrapper.RollbackTransaction();
+            Assert.Empty(wrapper.GetAllData("", "pg_rollback").Rows);
+        }
+
+        [Fact]
+        public void ViewsAreCreatedAndEdited()
+        {
+            using var wrapper = WithTable("pg_view");
+            wrapper.ExecuteNonQueryCommand("DROP VIEW IF EXISTS pv_people; DROP VIEW IF EXISTS pv_names");
+            wrapper.CreateView("", "pv_people", "SELECT * FROM \"pg_view\"");
+            wrapper.EditView("", "pv_people", "pv_names", "SELECT \"Name\" FROM \"pg_view\"", true);
+            Assert.Equal(new[] { "pv_names" }, wrapper.GetDBAllViewInfo().Select(v => v.Name).Where(n => n.StartsWith("pv_")));
+        }
+
+        [Fact]
+        public async Task AStoredProcedureIsListedAndRun()
+        {
+            using var wrapper = WithTable("pt_proc");
+            wrapper.ExecuteNonQueryCommand("CREATE OR REPLACE PROCEDURE pp_add(IN n TEXT, IN a INT) LANGUAGE SQL AS $$ INSERT INTO \"pt_proc\" (\"Name\", \"Age\") VALUES (n, a) $$");
+            Assert.Contains(wrapper.GetStoredProcedureInfos(), p => p.Name == "pp_add");
+            await wrapper.ExecuteStoredProcedureAsync("", "pp_add", new List<FgcStoredProcedureParameter> { new() { Name = "n", Value = "Ann", DataType = "text" }, new() { Name = "a", Value = 7, DataType = "integer" } });
+            Assert.Equal("Ann", wrapper.GetAllData("", "pt_proc").Rows[0]["Name"]);
+        }
+
+        [Fact]
+        public void MigrateSqlIsAcceptedByPostgreSql()
+        {
+            using var wrapper = WithTable("pg_migrate_old");
+            wrapper.ExecuteNonQueryCommand("DROP TABLE IF EXISTS \"pg_migrated\"");
+            var builder = new PostgreSql.MigrateSqlBuilder();
+            var columns = new List<FgcColumnDefine> { new() { Name = "Code", DBType = "varchar(20)", Require = true }, new() { Name = "Note", DBType = "text" } };
+            var sql = builder.GetCreateTableSql("public", "pg_migrated", columns, new FgcPrimaryKeyDefine { PrimaryKeys = { "Code" } })
+                .Concat(builder.GetCreateColumnSql("public", "pg_migrated", new FgcColumnDefine { Name = "Size", DBType = "integer" }));
+            foreach (var statement in sql) wrapper.ExecuteNonQueryCommand(statement);
+            var define = wrapper.GetTableDefine("public", "pg_migrated");
+            Assert.Equal(new[] { "Code", "Note", "Size" }, define.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal("Code", define.PrimaryKey.Single().ColumnName);
+        }
     }
 }
