@@ -36,9 +36,11 @@ namespace Backend.Tests
             Assert.Contains(wrapper.GetDBAllTableInfo(), t => t.Name == "pg_define");
             wrapper.AddColumn("", "pg_define", new DataColumn("City", typeof(string)));
             wrapper.ChangeColumnName("", "pg_define", "City", "Town");
+            wrapper.ChangeColumnType("", "pg_define", "Age", typeof(long));
             var define = wrapper.GetTableDefine("", "pg_define");
             Assert.Equal(new[] { "ID", "Name", "Age", "Town" }, define.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.True(define.Columns["ID"].AutoIncrement);
+            Assert.Equal(typeof(long), define.Columns["Age"].DataType);
             wrapper.DeleteTable("", "pg_define");
             Assert.False(wrapper.IsTableExist("", "pg_define"));
         }
