@@ -3,7 +3,9 @@
 // the parameters it set as JSON.
 //   run <Assembly> <Namespace.Type> <properties.json>
 //   call <Assembly> <Namespace.Type> <ctor-args.json> <Method> <args.json>
-// A "$parameters" object in the JSON seeds the context's parameters, which "=Name" formulas read.
+// A "$parameters" object in the JSON seeds the context's parameters, which "=Name" formulas read;
+// "$method" sets the HTTP request's method. run starts the stand-in user service over the folder
+// BACKEND_CLOUD_FOLDER (default: a folder in the temp folder) and points UserServiceURL at it.
 // call creates the object with the JSON array of constructor arguments, sets the contexts the host
 // sets on a database wrapper, calls the method with the JSON array of arguments and prints what it
 // gives. A table argument is {"TableName": …, "Columns": {"Name": "System.String", …}, "Rows": […]}.
@@ -19,6 +21,7 @@ using GrapeCity.Forguncy.DataBaseApi;
 using GrapeCity.Forguncy.DataBaseApi.Context;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UserService;
 
 public static class Program
 {
@@ -55,10 +58,18 @@ public static class Program
             foreach (var item in seed) context.Parameters[item.Key] = item.Value.ToObject<object>();
             json.Remove("$parameters");
         }
+        context.Context.Request.Method = (string)json["$method"] ?? "GET";
+        json.Remove("$method");
+        var body = new MemoryStream();
+        context.Context.Response.Body = body;
+        await using var userService = await CloudStorageService.StartAsync(Environment.GetEnvironmentVariable("BACKEND_CLOUD_FOLDER") ?? Path.Combine(Path.GetTempPath(), "backend-cloud"));
+        context.UserInfos.UserServiceURL = userService.Url;
+
         var command = (ICommandExecutableInServerSideAsync)Activator.CreateInstance(type);
         SetProperties(command, json);
         var result = await command.ExecuteAsync(context);
-        Console.WriteLine(JsonConvert.SerializeObject(new { Result = result, context.Parameters, Log = context.LogLines }, Formatting.Indented));
+        var response = new { Headers = context.Context.Response.Headers.ToDictionary(h => h.Key, h => h.Value.ToString()), Body = System.Text.Encoding.UTF8.GetString(body.ToArray()) };
+        Console.WriteLine(JsonConvert.SerializeObject(new { Result = result, context.Parameters, Response = response, Log = context.LogLines }, Formatting.Indented));
         return 0;
     }
 

@@ -153,6 +153,8 @@ namespace OperateFilesCommand
             var filePath = (await dataContext.EvaluateFormulaAsync(FilePath))?.ToString();
             var targetFolder = (await dataContext.EvaluateFormulaAsync(TargetFolderPath))?.ToString();
             string copyFileName = (await dataContext.EvaluateFormulaAsync(CopyFileName))?.ToString();
+            CheckSourceAndTargetFile(filePath, GetPluginResource("DownloadFileCommand_FilePath"), false, targetFolder,
+                GetPluginResource("DownloadFileCommand_TargetFolderPath"));
             // Without a given name, the source file name is kept.
             if (string.IsNullOrEmpty(copyFileName))
             {
@@ -176,9 +178,6 @@ namespace OperateFilesCommand
                 }
 
             }
-
-            CheckSourceAndTargetFile(filePath, GetPluginResource("DownloadFileCommand_FilePath"), false, targetFolder,
-                GetPluginResource("DownloadFileCommand_TargetFolderPath"));
 
             // The target folder is created if missing, after validation ensured its path is not
             // blank.
@@ -223,6 +222,8 @@ namespace OperateFilesCommand
             var filePath = (await dataContext.EvaluateFormulaAsync(FilePath))?.ToString();
             var targetFolder = (await dataContext.EvaluateFormulaAsync(TargetFolderPath))?.ToString();
             string copyFileName = (await dataContext.EvaluateFormulaAsync(MoveFileName))?.ToString();
+            CheckSourceAndTargetFile(filePath, GetPluginResource("DownloadFileCommand_FilePath"), false, targetFolder,
+                GetPluginResource("DownloadFileCommand_TargetFolderPath"));
             // Same naming rules as copy: default to the source name minus any 37-character unique
             // prefix, else append the source extension.
             if (string.IsNullOrEmpty(copyFileName))
@@ -244,8 +245,6 @@ namespace OperateFilesCommand
 
             }
 
-            CheckSourceAndTargetFile(filePath, GetPluginResource("DownloadFileCommand_FilePath"), false, targetFolder,
-                GetPluginResource("DownloadFileCommand_TargetFolderPath"));
             Forguncy.Common.FileUtilities.EnsureExistFolder(targetFolder);
 
             // Unlike copy, this overload does not overwrite, so an existing target file makes the

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using GrapeCity.Forguncy.Plugin;
 
@@ -42,13 +43,24 @@ namespace GrapeCity.Forguncy.Commands
 
         public virtual bool GetDesignerPropertyVisible(string propertyName, CommandScope commandScope) => true;
 
-        public virtual string GetPluginResource(string fileName) => fileName;
+        /// <summary>A string from the plug-in's own resources; the key itself where none has it.</summary>
+        public virtual string GetPluginResource(string fileName)
+        {
+            var assembly = GetType().Assembly;
+            foreach (var name in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".resources")))
+            {
+                var text = new System.Resources.ResourceManager(name.Substring(0, name.Length - ".resources".Length), assembly).GetString(fileName);
+                if (text != null) return text;
+            }
+            return fileName;
+        }
     }
 
     public class ExecuteResult
     {
         public int ErrCode { get; set; }
         public string Message { get; set; }
+        public bool AllowWriteResultToResponse { get; set; } = true;
     }
 
     public interface ICommandExecutableInServerSideAsync

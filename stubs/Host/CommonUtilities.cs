@@ -24,3 +24,13 @@ namespace CommonUtilities
         public string TableName { get; set; }
     }
 }
+
+namespace CommonUtilities.Log
+{
+    public static class ContextHeaderUtils
+    {
+        /// <summary>Tags a request to the host's services with an id that ties it to this call.</summary>
+        public static void AddContextId(System.Net.Http.HttpRequestMessage request) =>
+            request.Headers.Add("ContextId", System.Guid.NewGuid().ToString());
+    }
+}

@@ -35,6 +35,43 @@ namespace GrapeCity.Forguncy.Plugin
     [AttributeUsage(AttributeTargets.Property)]
     public class VariableNamePropertyAttribute : Attribute { }
 
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SearchableAttribute : Attribute { }
+
+    /// <summary>Where a command or property stands in the designer's lists.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property)]
+    public class OrderWeightAttribute : Attribute
+    {
+        public OrderWeightAttribute(int weight) { Weight = weight; }
+        public int Weight { get; }
+    }
+
+    public class ComboEditorSetting : EditorSetting
+    {
+        public ComboEditorSetting(System.Collections.IEnumerable items, string displayMemberPath = null, string valueMemberPath = null)
+        {
+            Items = items;
+            DisplayMemberPath = displayMemberPath;
+            ValueMemberPath = valueMemberPath;
+        }
+        public System.Collections.IEnumerable Items { get; }
+        public string DisplayMemberPath { get; }
+        public string ValueMemberPath { get; }
+        public bool IsReadOnly { get; set; }
+        public bool Searchable { get; set; }
+    }
+
+    public interface IUserServiceInfo
+    {
+        IEnumerable<string> AllCloudStorageAuthenticationInfos { get; }
+    }
+
+    public class UserServiceInfo : IUserServiceInfo
+    {
+        public List<string> AllCloudStorageAuthenticationInfos { get; } = new List<string>();
+        IEnumerable<string> IUserServiceInfo.AllCloudStorageAuthenticationInfos => AllCloudStorageAuthenticationInfos;
+    }
+
     public enum ForguncyErrorType
     {
         Error,
@@ -75,6 +112,7 @@ namespace GrapeCity.Forguncy.Plugin
         ICellInfoBase GetCell(IFormulaReferObject formula);
         FrameworkElement GetCodeEditorControl(CodeEditorLanguage language);
         bool CheckCellLocation(object cellLocation, bool allowRange, bool showError);
+        IUserServiceInfo UserServiceInfo { get; }
     }
 
     public class LocationIndicator
@@ -154,5 +192,8 @@ namespace GrapeCity.Forguncy.Plugin
         public virtual FrameworkElement GetCodeEditorControl(CodeEditorLanguage language) => null;
 
         public virtual bool CheckCellLocation(object cellLocation, bool allowRange, bool showError) => cellLocation != null;
+
+        public UserServiceInfo UserServiceInfo { get; } = new UserServiceInfo();
+        IUserServiceInfo IBuilderContext.UserServiceInfo => UserServiceInfo;
     }
 }

@@ -2,7 +2,11 @@
 // ExecuteAsync, and its plain run-time implementation that the example and the tests use.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using GrapeCity.Forguncy.ServerApi;
+using Microsoft.AspNetCore.Http;
+using ServerDesignerCommon.Services;
 
 namespace GrapeCity.Forguncy.Commands
 {
@@ -12,6 +16,10 @@ namespace GrapeCity.Forguncy.Commands
         Task<object> EvaluateFormulaAsync(object formula);
         ILogger Log { get; }
         string AppBaseUrl { get; }
+        HttpContext Context { get; }
+        ICacheService CacheService { get; }
+        IUserInfos UserInfos { get; }
+        IServiceProvider ServiceProvider { get; }
     }
 
     public interface ILogger
@@ -20,7 +28,7 @@ namespace GrapeCity.Forguncy.Commands
         void AppendLine(string format, params object[] args);
     }
 
-    public class ServerCommandExecuteContext : IServerCommandExecuteContext, ILogger
+    public class ServerCommandExecuteContext : IServerCommandExecuteContext, ILogger, IServiceProvider
     {
         public Dictionary<string, object> Parameters { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
@@ -29,6 +37,21 @@ namespace GrapeCity.Forguncy.Commands
         public string AppBaseUrl { get; set; } = "http://127.0.0.1/";
 
         public List<string> LogLines { get; } = new List<string>();
+
+        public HttpContext Context { get; set; } = new DefaultHttpContext();
+
+        public ICacheService CacheService { get; set; } = new MemoryCacheService();
+
+        public UserInfos UserInfos { get; set; } = new UserInfos();
+        IUserInfos IServerCommandExecuteContext.UserInfos => UserInfos;
+
+        /// <summary>Where attachment files stand on the server.</summary>
+        public string UploadFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "backend-upload");
+
+        public IServiceProvider ServiceProvider => this;
+
+        public object GetService(Type serviceType) =>
+            serviceType == typeof(IServerFileService) ? new ServerFileService(UploadFolder) : null;
 
         /// <summary>A value is returned as it is; a string "=Name" reads parameter Name.</summary>
         public virtual Task<object> EvaluateFormulaAsync(object formula)
@@ -45,4 +68,83 @@ namespace GrapeCity.Forguncy.Commands
 
         public void AppendLine(string format, params object[] args) => LogLines.Add(string.Format(format, args));
     }
+}
+
+namespace GrapeCity.Forguncy.ServerApi
+{
+    public interface ICacheService
+    {
+        void Add(string key, object value, TimeSpan expiration);
+        bool Exists(string key);
+        void Remove(string key);
+    }
+
+    /// <summary>Plain in-memory cache; an entry past its time counts as gone.</summary>
+    public class MemoryCacheService : ICacheService
+    {
+        private readonly Dictionary<string, (object Value, DateTime Until)> _items = new Dictionary<string, (object, DateTime)>();
+
+        public void Add(string key, object value, TimeSpan expiration) => _items[key] = (value, DateTime.UtcNow + expiration);
+
+        public bool Exists(string key) => _items.TryGetValue(key, out var item) && item.Until > DateTime.UtcNow;
+
+        public void Remove(string key) => _items.Remove(key);
+
+        public object Get(string key) => Exists(key) ? _items[key].Value : null;
+    }
+
+    /// <summary>The signed-in user's side of the host; the user service stands elsewhere.</summary>
+    public interface IUserInfos
+    {
+        string UserServiceURL { get; }
+    }
+
+    public class UserInfos : IUserInfos
+    {
+        public string UserServiceURL { get; set; }
+    }
+}
+
+namespace ServerDesignerCommon.Services
+{
+    public interface IServerFileService
+    {
+        IEnumerable<string> GetFilesFromAttachmentValue(string attachmentValue);
+    }
+
+    /// <summary>
+    /// Stand-in for the host's file service. An attachment field holds the stored file names
+    /// joined by '|'; each name is taken as a file in the upload folder, and its full path given.
+    /// </summary>
+    public class ServerFileService : IServerFileService
+    {
+        private readonly string _uploadFolder;
+
+        public ServerFileService(string uploadFolder) { _uploadFolder = uploadFolder; }
+
+        public IEnumerable<string> GetFilesFromAttachmentValue(string attachmentValue) =>
+            (attachmentValue ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(name => System.IO.Path.Combine(_uploadFolder, name));
+    }
+}
+
+namespace Forguncy.Common
+{
+    public static class FileUtilities
+    {
+        /// <summary>A name the host made unique: a GUID and '_' before the user's own name.</summary>
+        public static bool IsUniqueFileName(string fileName) =>
+            fileName != null && fileName.Length > 37 && fileName[36] == '_' && Guid.TryParse(fileName.Substring(0, 36), out _);
+
+        public static void EnsureExistFolder(string folder)
+        {
+            if (!string.IsNullOrEmpty(folder) && !System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
+        }
+    }
+}
+
+namespace Forguncy.Commands
+{
+    // The host's command namespace, opened by the plug-ins' using lines.
+    internal static class NamespaceAnchor { }
 }

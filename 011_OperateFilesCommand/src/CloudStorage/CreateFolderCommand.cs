@@ -31,8 +31,8 @@ namespace OperateFilesCommand.CloudStorage
         {
             string folderPath = (await dataContext.EvaluateFormulaAsync(FolderPath))?.ToString();
 
-            // Validated with false, unlike the other folder paths, which are checked with true.
-            PathChecker(folderPath, GetPluginResource("FileCommand_FolderPath"), false);
+            // The root folder may be given: creating under it is allowed.
+            PathChecker(folderPath, GetPluginResource("FileCommand_FolderPath"), true);
 
             ExecuteResult executeResult = new ExecuteResult();
 

@@ -31,8 +31,8 @@ namespace OperateFilesCommand.CloudStorage
         {
             string folderPath = (await dataContext.EvaluateFormulaAsync(FolderPath))?.ToString();
 
-            // Validated as a folder (true), unlike CreateFolderCommand, which passes false.
-            PathChecker(folderPath, GetPluginResource("FileCommand_FolderPath"), true);
+            // The root folder cannot be deleted, so it is refused here.
+            PathChecker(folderPath, GetPluginResource("FileCommand_FolderPath"), false);
 
             ExecuteResult executeResult = new ExecuteResult();
 
