@@ -5,7 +5,9 @@
 //   call <Assembly> <Namespace.Type> <ctor-args.json> <Method> <args.json>
 // A "$parameters" object in the JSON seeds the context's parameters, which "=Name" formulas read;
 // "$method" sets the HTTP request's method. run starts the stand-in user service over the folder
-// BACKEND_CLOUD_FOLDER (default: a folder in the temp folder) and points UserServiceURL at it.
+// BACKEND_CLOUD_FOLDER (default: a folder in the temp folder) and points UserServiceURL at it, and
+// keeps the stand-in user store in the file BACKEND_USER_STORE (default: in the temp folder) from
+// one run to the next. A "$type" in a property's JSON names the class it holds.
 // call creates the object with the JSON array of constructor arguments, sets the contexts the host
 // sets on a database wrapper, calls the method with the JSON array of arguments and prints what it
 // gives. A table argument is {"TableName": …, "Columns": {"Name": "System.String", …}, "Rows": […]}.
@@ -65,9 +67,13 @@ public static class Program
         await using var userService = await CloudStorageService.StartAsync(Environment.GetEnvironmentVariable("BACKEND_CLOUD_FOLDER") ?? Path.Combine(Path.GetTempPath(), "backend-cloud"));
         context.UserInfos.UserServiceURL = userService.Url;
 
+        var userStore = Environment.GetEnvironmentVariable("BACKEND_USER_STORE") ?? Path.Combine(Path.GetTempPath(), "backend-users.json");
+        if (File.Exists(userStore)) await context.UserInfos.ImportFromExcelAsync(userStore, 1);
+
         var command = (ICommandExecutableInServerSideAsync)Activator.CreateInstance(type);
         SetProperties(command, json);
         var result = await command.ExecuteAsync(context);
+        await context.UserInfos.ExportToExcelAsync(userStore);
         var response = new { Headers = context.Context.Response.Headers.ToDictionary(h => h.Key, h => h.Value.ToString()), Body = System.Text.Encoding.UTF8.GetString(body.ToArray()) };
         Console.WriteLine(JsonConvert.SerializeObject(new { Result = result, context.Parameters, Response = response, Log = context.LogLines }, Formatting.Indented));
         return 0;
@@ -132,7 +138,7 @@ public static class Program
         foreach (var item in json)
         {
             var property = target.GetType().GetProperty(item.Key) ?? throw new ArgumentException("No property " + item.Key);
-            property.SetValue(target, item.Value.ToObject(property.PropertyType));
+            property.SetValue(target, item.Value.ToObject(property.PropertyType, JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto })));
         }
     }
 }

@@ -175,7 +175,7 @@ namespace UserManagementCommandsV2
         /// and any non-integer segment throws. With nullable set, blank input returns null.
         /// Otherwise blank input, or input made only of commas, throws.
         /// </summary>
-        public async Task<List<int>> ResolveIntParamsAsync(string paramName, object paramValue, IServerCommandExecuteContext dataContext, bool nullable)
+        public async Task<List<int>> ResolveIntParamsAsync(string paramName, object paramValue, IServerCommandExecuteContext dataContext, bool nullable = false)
         {
             var evaluateValue = (await dataContext.EvaluateFormulaAsync(paramValue))?.ToString();
             if (nullable && string.IsNullOrWhiteSpace(evaluateValue))
@@ -215,7 +215,7 @@ namespace UserManagementCommandsV2
         /// <summary>
         /// Splits on commas without trimming, so "a, b" yields "a" and " b".
         /// </summary>
-        public async Task<List<string>> ResolveStrParamsAsync(string paramName, object paramValue, IServerCommandExecuteContext dataContext, bool nullable)
+        public async Task<List<string>> ResolveStrParamsAsync(string paramName, object paramValue, IServerCommandExecuteContext dataContext, bool nullable = false)
         {
             var evaluateValue = (await dataContext.EvaluateFormulaAsync(paramValue))?.ToString();
             if (nullable && string.IsNullOrWhiteSpace(evaluateValue))

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using GrapeCity.Forguncy.Plugin;
-using ResourcesDescriptionAttribute = GrapeCity.Forguncy.Plugin.ResourcesDescriptionAttribute;
+using ResourcesDescriptionAttribute = UserManagementCommandsV2.ResourcesDescriptionAttribute;
 
 namespace UserManagementCommandsV2;
 

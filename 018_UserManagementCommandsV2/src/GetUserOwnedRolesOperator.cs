@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Forguncy.Commands;
 using GrapeCity.Forguncy.Commands;
 using GrapeCity.Forguncy.Plugin;
-using ResourcesDescriptionAttribute = GrapeCity.Forguncy.Plugin.ResourcesDescriptionAttribute;
+using ResourcesDescriptionAttribute = UserManagementCommandsV2.ResourcesDescriptionAttribute;
 
 namespace UserManagementCommandsV2;
 
@@ -13,7 +14,7 @@ namespace UserManagementCommandsV2;
 /// Looks up the roles one user holds and writes them into a named page parameter.
 /// </summary>
 [ResourcesDescription("Operator_Description_GetUserOwnedRoles")]
-public class GetUserOwnedRolesOperator : ObjectPropertyBase, ICommandOperator
+public class GetUserOwnedRolesOperator : ObjectPropertyBase, ICommandOperator, IContainsResultOperator
 {
     [Required]
     [FormulaProperty(CanSelectResource = false)]
@@ -43,5 +44,10 @@ public class GetUserOwnedRolesOperator : ObjectPropertyBase, ICommandOperator
         }
 
         return new ExecuteResult();
+    }
+
+    public IEnumerable<GenerateParam> GetGenerateParams()
+    {
+        yield return new GenerateNormalParam { ParamName = OwnedRoles };
     }
 }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Forguncy.Commands;
 using GrapeCity.Forguncy.Commands;
 using GrapeCity.Forguncy.Plugin;
-using ResourcesDescriptionAttribute = GrapeCity.Forguncy.Plugin.ResourcesDescriptionAttribute;
+using ResourcesDescriptionAttribute = UserManagementCommandsV2.ResourcesDescriptionAttribute;
 
 namespace UserManagementCommandsV2;
 

@@ -61,6 +61,7 @@ namespace GrapeCity.Forguncy.Commands
         public int ErrCode { get; set; }
         public string Message { get; set; }
         public bool AllowWriteResultToResponse { get; set; } = true;
+        public string Log { get; set; }
     }
 
     public interface ICommandExecutableInServerSideAsync
@@ -119,6 +120,8 @@ namespace GrapeCity.Forguncy.Commands
         public virtual ICommandEditor GetCommandEditor(IBuilderCommandContext context) => null;
 
         public virtual IEnumerable<string> GetSearchTags() { yield break; }
+
+        public virtual void OnPropertyEditorChanged(string propertyName, object propertyValue, Dictionary<string, IEditorSettingsDataContext> properties) { }
     }
 
     public abstract class CommandDesigner<T> : CommandDesigner where T : Command

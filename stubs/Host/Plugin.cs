@@ -27,6 +27,52 @@ namespace GrapeCity.Forguncy.Plugin
         }
         public bool AcceptsRange { get; set; }
         public bool CanSelectResource { get; set; } = true;
+        public bool SupportParameters { get; set; } = true;
+        /// <summary>'|'-separated values the designer offers.</summary>
+        public string RecommendedValues { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public class ComboPropertyAttribute : Attribute
+    {
+        public virtual string DisplayList { get; set; }
+        public virtual string ValueList { get; set; }
+        public bool IsEditable { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class ComboBoxItemAttribute : Attribute
+    {
+        private readonly string _text;
+        public ComboBoxItemAttribute(string text) { _text = text; }
+        public virtual string Text => _text;
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class BoolPropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ListPropertyAttribute : Attribute { }
+
+    /// <summary>The property names a variable that the command writes its result to.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ResultToPropertyAttribute : Attribute { }
+
+    /// <summary>The property is not shown under Windows authentication.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class WindowsIgnorePropertyAttribute : Attribute { }
+
+    /// <summary>The object's own properties are shown in place of the property.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class FlatObjectPropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DiffTypeNameIgnoreAttribute : Attribute { }
+
+    /// <summary>Base of the objects a property holds whose own properties the designer edits.</summary>
+    public class ObjectPropertyBase
+    {
+        public virtual bool GetDesignerPropertyVisible(string propertyName) => true;
     }
 
     [AttributeUsage(AttributeTargets.Property)]
@@ -196,4 +242,16 @@ namespace GrapeCity.Forguncy.Plugin
         public UserServiceInfo UserServiceInfo { get; } = new UserServiceInfo();
         IUserServiceInfo IBuilderContext.UserServiceInfo => UserServiceInfo;
     }
+}
+
+namespace GrapeCity.Forguncy.Plugin.Attributes
+{
+    // The host's attribute namespace, opened by the plug-ins' using lines.
+    internal static class NamespaceAnchor { }
+}
+
+namespace Forguncy.Commands.Design
+{
+    // The host's designer namespace, opened by the plug-ins' using lines.
+    internal static class NamespaceAnchor { }
 }

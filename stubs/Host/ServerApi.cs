@@ -14,6 +14,7 @@ namespace GrapeCity.Forguncy.Commands
     {
         Dictionary<string, object> Parameters { get; }
         Task<object> EvaluateFormulaAsync(object formula);
+        Task LoginAsync(string userName, bool rememberMe);
         ILogger Log { get; }
         string AppBaseUrl { get; }
         HttpContext Context { get; }
@@ -64,6 +65,15 @@ namespace GrapeCity.Forguncy.Commands
             return Task.FromResult(formula);
         }
 
+        /// <summary>The user the last LoginAsync signed in.</summary>
+        public string LoggedInUser { get; set; }
+
+        public Task LoginAsync(string userName, bool rememberMe)
+        {
+            LoggedInUser = userName;
+            return Task.CompletedTask;
+        }
+
         public void AppendLine(string message) => LogLines.Add(message);
 
         public void AppendLine(string format, params object[] args) => LogLines.Add(string.Format(format, args));
@@ -93,16 +103,6 @@ namespace GrapeCity.Forguncy.ServerApi
         public object Get(string key) => Exists(key) ? _items[key].Value : null;
     }
 
-    /// <summary>The signed-in user's side of the host; the user service stands elsewhere.</summary>
-    public interface IUserInfos
-    {
-        string UserServiceURL { get; }
-    }
-
-    public class UserInfos : IUserInfos
-    {
-        public string UserServiceURL { get; set; }
-    }
 }
 
 namespace ServerDesignerCommon.Services
