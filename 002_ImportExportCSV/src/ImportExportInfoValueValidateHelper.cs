@@ -45,7 +45,7 @@ namespace ImportExportCSV
 
             // Keys are required only when rows may update existing data; plain insert and any
             // export can run without a primary key.
-            if (importExportInfo.ImportMode != ImportModeEnum.Insert && importExportInfo.CSVOperation != CSVOperation.Export
+            if (importExportInfo.ImportMode != ImportMode.Add && importExportInfo.CSVOperation != CSVOperation.Export
                 && importExportInfo.Columns.All(item => !item.IsPrimaryKey))
             {
                 error = Resources.ImportExportCSVCommandChecker_PrimaryKeysNotSpecified;

@@ -142,7 +142,7 @@ namespace PassListviewDataCommand
                 diffUpdateInfo.Properties = diffUpdateInfo.Properties.Append(new DiffAddPropertyInfo()
                 {
                     PropertyName = Properties.Resources.PassColumns_DisplayName,
-                    PropertyValue = PassValueItems.Select(item =>
+                    PropertyValue = PassValueItems?.Select(item =>
                     {
                         item.IsPrimaryKey = false;
                         return item;

@@ -105,7 +105,7 @@ namespace PassListviewDataCommand
             }
             set
             {
-                if (value != _selectedImportMode)
+                if (value != ImportMode)
                 {
                     switch (value)
                     {

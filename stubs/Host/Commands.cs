@@ -106,6 +106,19 @@ namespace GrapeCity.Forguncy.Commands
         bool Validate();
     }
 
+    public interface ICommandEditorAsync : ICommandEditor
+    {
+        Task FlushAsync();
+    }
+
+    /// <summary>An editor that scrolls itself, so the host adds no scroll bar.</summary>
+    public interface ICommandEditorHasScrollBar { }
+
+    public interface ICommandScopeCommandEditor
+    {
+        CommandScope CommandScope { get; set; }
+    }
+
     public interface ICommandChecker
     {
         IEnumerable<ForguncyErrorInfo> CheckCommandErrors(IBuilderCommandContext context);
@@ -142,6 +155,7 @@ namespace GrapeCity.Forguncy.Commands
     {
         Task SetValueAsync(string value);
         Task<string> ToSourceValueAsync();
+        Task<string> GetValueAsync();
     }
 
     public interface IBuilderCommandContext : IBuilderContext

@@ -2,6 +2,7 @@
 // editor settings, written from what the plug-ins call. Plain bodies.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -122,6 +123,9 @@ namespace GrapeCity.Forguncy.Plugin
     {
         Error,
         Warning,
+        Grammar,
+        Content,
+        DataSource,
     }
 
     public class ForguncyErrorInfo
@@ -133,28 +137,169 @@ namespace GrapeCity.Forguncy.Plugin
     public class GenerateCellInfo
     {
         public string PageName { get; set; }
-        public int Row { get; set; }
-        public int Column { get; set; }
+        public int RowIndex { get; set; }
+        public int ColumnIndex { get; set; }
     }
 
     public interface IFormulaReferObject
     {
+        /// <summary>The page the referenced cell stands on.</summary>
+        string PageName { get; }
+        /// <summary>The reference as saved, e.g. =A1.</summary>
+        string SerializeProperty { get; }
         bool IsNormalFormula();
         GenerateCellInfo GetGenerateCellInfo();
     }
 
-    public interface IListViewInfo
+    public interface IBindingInfo
     {
-        string Name { get; }
+        string GetLastTableName();
+        string GetLastColumnName();
     }
 
     public interface ICellInfoBase
     {
-        IListViewInfo ListViewInfo { get; }
+        IListViewInfoDesigner ListViewInfo { get; }
+        int RowIndex { get; }
+        int ColumnIndex { get; }
+        IBindingInfo BindingInfo { get; }
+        string ListViewColumnName { get; }
+        IFormulaReferObject GetFormulaReferObject(bool absoluteRow = false, bool absoluteColumn = false);
     }
 
+    public interface IListViewTemplateCellInfo : ICellInfoBase { }
+
+    public interface ICellInfo : ICellInfoBase
+    {
+        object CellType { get; }
+    }
+
+    public interface ICommandCellInfo : ICellInfoBase
+    {
+        string Text { get; }
+    }
+
+    public interface IListViewInfoDesigner
+    {
+        string ListViewName { get; }
+        string BindingTableName { get; }
+        IEnumerable<ICellInfoBase> EnumAllTemplateCells();
+        IEnumerable<ICellInfoBase> EnumAllColumnHeaderCells();
+        List<string> GetAllColumnNames();
+        string GetColumnName(ICellInfoBase templateCell);
+    }
+
+    public interface ITableColumnInfo
+    {
+        string ColumnName { get; }
+        string DisplayName { get; }
+    }
+
+    public interface ITableInfo
+    {
+        string TableName { get; }
+        IEnumerable<ITableColumnInfo> Columns { get; }
+    }
+
+    /// <summary>The designer's searchable combo box, bound by the plug-in's editor.</summary>
+    public interface ISearchableCombobox
+    {
+        void SetItemsSourceBinding(System.Windows.Data.BindingBase binding);
+        void SetTextBinding(System.Windows.Data.BindingBase binding);
+    }
+
+    /// <summary>A searchable combo box whose value can only be picked from its list.</summary>
+    public interface IDropDownSearchableCombobox : ISearchableCombobox
+    {
+        void SetSelectedValueBinding(System.Windows.Data.BindingBase binding);
+    }
+
+    public static class PluginUtilities
+    {
+        /// <summary>A deep copy, made by a JSON round trip that keeps the runtime types.</summary>
+        public static T CommonClone<T>(T obj)
+        {
+            var settings = new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto };
+            return (T)Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(obj, typeof(T), settings), obj.GetType(), settings);
+        }
+    }
+
+    public interface IReferenceListView
+    {
+        IEnumerable<string> GetListViewNames();
+        void RenameListviewName(string oldName, string newName);
+    }
+
+    public interface IReferenceListViewColumn
+    {
+        void RenameListviewColumnName(string listviewName, string oldName, string newName);
+    }
+
+    public interface IReferenceResource
+    {
+        IEnumerable<LocatedObject<string>> GetResources(LocationIndicator location);
+        void RenameResourceName(string oldName, string newName);
+    }
+
+    public interface ISupportUpgradeContext { }
+
+    public interface ISupportUpgrade
+    {
+        void Upgrade(ISupportUpgradeContext context);
+    }
+
+    public abstract class DiffPropertyInfoBase
+    {
+        public string PropertyName { get; set; }
+    }
+
+    /// <summary>A property the diff shows under another caption.</summary>
+    public class DiffUpdatePropertyInfo : DiffPropertyInfoBase
+    {
+        public string NewPropertyName { get; set; }
+    }
+
+    /// <summary>A property the diff shows in addition, with its value.</summary>
+    public class DiffAddPropertyInfo : DiffPropertyInfoBase
+    {
+        public object PropertyValue { get; set; }
+    }
+
+    public class DiffUpdateInfo
+    {
+        public IEnumerable<DiffPropertyInfoBase> Properties { get; set; }
+    }
+
+    public interface ISupportDiff
+    {
+        DiffUpdateInfo GetDiffUpdateInfo();
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class TextPropertyAttribute : Attribute
+    {
+        public bool CanSelectResource { get; set; }
+        public bool AcceptsReturn { get; set; }
+    }
+
+    /// <summary>The property is left out of the page's metadata.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PageMetadataJsonIgnoreAttribute : Attribute { }
+
+    public class TextEditorSetting : EditorSetting
+    {
+        public bool AcceptsReturn { get; set; }
+        public bool CanSelectResource { get; set; }
+        public VerticalAlignment TextBoxVerticalContentAlignment { get; set; }
+    }
     public interface IBuilderContext
     {
+        string PageName { get; }
+        IEnumerable<IListViewInfoDesigner> EnumAllListViewInfos(string pageName);
+        IEnumerable<ITableInfo> EnumAllTableInfos();
+        ISearchableCombobox GetSearchableCombobox();
+        IDropDownSearchableCombobox GetDropDownSearchableCombobox();
+        bool CheckFormulaName(string name);
         ICellInfoBase GetCell(IFormulaReferObject formula);
         FrameworkElement GetCodeEditorControl(CodeEditorLanguage language);
         bool CheckCellLocation(object cellLocation, bool allowRange, bool showError);
@@ -231,6 +376,17 @@ namespace GrapeCity.Forguncy.Plugin
     public class BuilderContext : IBuilderCommandContext
     {
         public Dictionary<string, ICellInfoBase> Cells { get; } = new Dictionary<string, ICellInfoBase>();
+        public string PageName { get; set; } = "Page1";
+        public List<IListViewInfoDesigner> ListViews { get; } = new List<IListViewInfoDesigner>();
+        public List<ITableInfo> Tables { get; } = new List<ITableInfo>();
+
+        public virtual IEnumerable<IListViewInfoDesigner> EnumAllListViewInfos(string pageName) => pageName == PageName ? ListViews : new List<IListViewInfoDesigner>();
+        public virtual IEnumerable<ITableInfo> EnumAllTableInfos() => Tables;
+        public virtual ISearchableCombobox GetSearchableCombobox() => null;
+        public virtual IDropDownSearchableCombobox GetDropDownSearchableCombobox() => null;
+
+        /// <summary>A variable name: a letter or '_' first, then letters, digits or '_'.</summary>
+        public virtual bool CheckFormulaName(string name) => System.Text.RegularExpressions.Regex.IsMatch(name ?? "", @"^[\p{L}_][\p{L}\d_]*$");
 
         public virtual ICellInfoBase GetCell(IFormulaReferObject formula) =>
             formula != null && Cells.TryGetValue(formula.ToString(), out var cell) ? cell : null;
@@ -241,6 +397,35 @@ namespace GrapeCity.Forguncy.Plugin
 
         public UserServiceInfo UserServiceInfo { get; } = new UserServiceInfo();
         IUserServiceInfo IBuilderContext.UserServiceInfo => UserServiceInfo;
+    }
+
+    /// <summary>Plain stand-in for a designer cell: where it stands and what it holds.</summary>
+    public class CellInfo : ICellInfo, IListViewTemplateCellInfo, ICommandCellInfo
+    {
+        public IListViewInfoDesigner ListViewInfo { get; set; }
+        public int RowIndex { get; set; }
+        public int ColumnIndex { get; set; }
+        public IBindingInfo BindingInfo { get; set; }
+        public string ListViewColumnName { get; set; }
+        public object CellType { get; set; }
+        public string Text { get; set; }
+        /// <summary>The reference the cell hands out for itself.</summary>
+        public IFormulaReferObject FormulaReferObject { get; set; }
+        public IFormulaReferObject GetFormulaReferObject(bool absoluteRow = false, bool absoluteColumn = false) => FormulaReferObject;
+    }
+
+    /// <summary>Plain stand-in for a list view in the designer: its cells by kind and its columns.</summary>
+    public class ListViewInfo : IListViewInfoDesigner
+    {
+        public string ListViewName { get; set; }
+        public string BindingTableName { get; set; }
+        public List<ICellInfoBase> TemplateCells { get; } = new List<ICellInfoBase>();
+        public List<ICellInfoBase> ColumnHeaderCells { get; } = new List<ICellInfoBase>();
+
+        public IEnumerable<ICellInfoBase> EnumAllTemplateCells() => TemplateCells;
+        public IEnumerable<ICellInfoBase> EnumAllColumnHeaderCells() => ColumnHeaderCells;
+        public List<string> GetAllColumnNames() => TemplateCells.Select(c => c.ListViewColumnName).Where(n => !string.IsNullOrEmpty(n)).ToList();
+        public string GetColumnName(ICellInfoBase templateCell) => templateCell?.ListViewColumnName;
     }
 }
 
@@ -254,4 +439,20 @@ namespace Forguncy.Commands.Design
 {
     // The host's designer namespace, opened by the plug-ins' using lines.
     internal static class NamespaceAnchor { }
+}
+
+namespace GrapeCity.Forguncy.Plugin.Attributes
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DiffJsonIgnoreAttribute : Attribute { }
+}
+
+namespace GrapeCity.Forguncy.CellTypes
+{
+    /// <summary>A cell type that can take its list view as a data source.</summary>
+    public interface ISupportDataSourceListview
+    {
+        bool IsDataSourceEnabled { get; }
+        string DataSourceListviewName { get; }
+    }
 }

@@ -209,11 +209,11 @@ namespace ImportExportCSV
 
 	public enum ImportMode
 	{
-		[ResourceDescription(nameof(ResourceDescription.ImportMode_Add))]
+		[ResourceDescription(nameof(Properties.Resources.ImportMode_Add))]
 		Add,
-		[ResourceDescription(nameof(ResourceDescription.ImportMode_Merge))]
+		[ResourceDescription(nameof(Properties.Resources.ImportMode_Merge))]
 		Merge,
-		[ResourceDescription(nameof(ResourceDescription.ImportMode_Replace))]
+		[ResourceDescription(nameof(Properties.Resources.ImportMode_Replace))]
 		Replace,
 	}
 }

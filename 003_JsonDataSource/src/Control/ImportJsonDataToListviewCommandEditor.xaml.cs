@@ -19,7 +19,7 @@ public partial class ImportJsonDataToListviewCommandEditor : ICommandEditor, ICo
     /// </summary>
     public override void OnApplyTemplate()
     {
-        SetSearchableCombobox(pathCombobox, nameof(ImportJsonDataToExcelCommandEditorViewModel.JsonPathCollection), nameof(ImportJsonDataToExcelCommandEditorViewModel.JsonPath), "PathCombobox", false);
+        SetSearchableCombobox(pathCombobox, nameof(ImportJsonDataToListviewCommandEditorViewModel.JsonPathCollection), nameof(ImportJsonDataToListviewCommandEditorViewModel.JsonPath), "PathCombobox", false);
         // The list view picker is read-only, so only names from ListViewNames can be chosen. The
         // JSON path picker also accepts typed text.
         SetSearchableCombobox(targetListView, nameof(ImportJsonDataToListviewCommandEditorViewModel.ListViewNames), nameof(ImportJsonDataToListviewCommandEditorViewModel.Listview), "TargetListView", true);
@@ -77,7 +77,7 @@ public partial class ImportJsonDataToListviewCommandEditor : ICommandEditor, ICo
     /// </summary>
     public bool Validate()
     {
-        var title = Resources.ImportJsonDataToListviewCommand_DisplayName;
+        var title = Properties.Resources.ImportJsonDataToListviewCommand_DisplayName;
         var error = _viewModel.Validate();
         if (!string.IsNullOrEmpty(error))
         {
@@ -112,13 +112,13 @@ public partial class ImportJsonDataToListviewCommandEditor : ICommandEditor, ICo
     {
         ParseJsonDataWindow window = new ParseJsonDataWindow(_context)
         {
-            Title = Resources.SetSampleJson_Title,
+            Title = Properties.Resources.SetSampleJson_Title,
             ShowInTaskbar = false
         };
         // The dialog starts from the current sample JSON. Nothing changes unless ShowDialog
         // returns true.
         window.ViewModel.JsonString = _viewModel.SampleJson;
-        window.ViewModel.MessageBoxTitle = Resources.ImportJsonDataToListviewCommand_DisplayName;
+        window.ViewModel.MessageBoxTitle = Properties.Resources.ImportJsonDataToListviewCommand_DisplayName;
         if (window.ShowDialog() == true)
         {
             _viewModel.SampleJson = window.ViewModel.JsonString;

@@ -12,8 +12,8 @@ namespace Backend.Tests
         public void ImageViewerRejectsATargetInsideAListView()
         {
             var context = new BuilderContext();
-            context.Cells["A1"] = new FakeCell();
-            context.Cells["B1"] = new FakeCell { ListViewInfo = new FakeListView { Name = "lv" } };
+            context.Cells["A1"] = new CellInfo();
+            context.Cells["B1"] = new CellInfo { ListViewInfo = new ListViewInfo { ListViewName = "lv" } };
             var designer = new ImageViewerCommand.ImageViewerCommandDesigner();
 
             designer.Command = new ImageViewerCommand.ImageViewerCommand { TargetCell = new FakeFormula { Text = "A1" } };

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using GrapeCity.Forguncy.Commands;
 using GrapeCity.Forguncy.Plugin;
 
 namespace Backend.Tests
@@ -9,18 +7,10 @@ namespace Backend.Tests
     {
         public string Text;
         public bool Normal = true;
+        public string PageName { get; set; } = "Page1";
+        public string SerializeProperty => "=" + Text;
         public bool IsNormalFormula() => Normal;
         public GenerateCellInfo GetGenerateCellInfo() => new GenerateCellInfo { PageName = Text };
         public override string ToString() => Text;
-    }
-
-    public class FakeListView : IListViewInfo
-    {
-        public string Name { get; set; }
-    }
-
-    public class FakeCell : ICellInfoBase
-    {
-        public IListViewInfo ListViewInfo { get; set; }
     }
 }
