@@ -15,6 +15,8 @@ namespace GrapeCity.Forguncy.Commands
         Dictionary<string, object> Parameters { get; }
         Task<object> EvaluateFormulaAsync(object formula);
         Task LoginAsync(string userName, bool rememberMe);
+        Task<object> EvaluateFormulaInContentAsync(string content, Dictionary<string, object> extraParameters);
+        Task<string> ReplaceKeyWordAsync(string text);
         ILogger Log { get; }
         string AppBaseUrl { get; }
         HttpContext Context { get; }
@@ -64,6 +66,23 @@ namespace GrapeCity.Forguncy.Commands
             }
             return Task.FromResult(formula);
         }
+
+        /// <summary>Text with formulas in it: each {=Name} becomes parameter Name's value.</summary>
+        public virtual Task<object> EvaluateFormulaInContentAsync(string content, Dictionary<string, object> extraParameters)
+        {
+            if (content == null) return Task.FromResult<object>(null);
+            var result = System.Text.RegularExpressions.Regex.Replace(content, @"\{=\s*([^{}]+?)\s*\}", match =>
+            {
+                var name = match.Groups[1].Value;
+                object value = null;
+                if (extraParameters?.TryGetValue(name, out value) != true) Parameters.TryGetValue(name, out value);
+                return value?.ToString() ?? "";
+            });
+            return Task.FromResult<object>(result);
+        }
+
+        /// <summary>The host's keywords belong to its pages; none stands in this text, so it is kept.</summary>
+        public virtual Task<string> ReplaceKeyWordAsync(string text) => Task.FromResult(text);
 
         /// <summary>The user the last LoginAsync signed in.</summary>
         public string LoggedInUser { get; set; }

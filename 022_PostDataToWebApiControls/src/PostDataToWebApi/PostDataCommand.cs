@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.Http.Json;
 using System.Net.Security;
 using System.Threading;
 using System.Threading.Tasks;
@@ -218,7 +219,7 @@ namespace PostDataToWebApi
 
             yield return new FindResultItem { Location = location.AppendProperty(Resources.LocationIndicator_SuccessCallback), Value = SuccessCallback };
             yield return new FindResultItem { Location = location.AppendProperty(Resources.LocationIndicator_ErrorCallback), Value = ErrorCallback };
-            yield return new FindResultItem { Location = location.AppendProperty(Resources.LocationIndicator_NewParameter) };
+            yield return new FindResultItem { Location = location.AppendProperty(Resources.LocationIndicator_NewParameter), Value = NewParameter };
         }
 
         public IEnumerable<FindResultItem> EnumSearchableProperty(LocationIndicator location, RequestHeaderSaveAndLoad requestHeaderSaveAndLoad)
@@ -572,9 +573,8 @@ namespace PostDataToWebApi
                 var jsonString = JsonString;
                 jsonString = (await dataContext.EvaluateFormulaInContentAsync(jsonString, null))?.ToString();
                 jsonString = await dataContext.ReplaceKeyWordAsync(jsonString);
-                // JsonContent.Create on a string serializes it as a JSON string literal. The body
-                // is the quoted text of the evaluated string, not the raw JSON.
-                httpContent = JsonContent.Create(jsonString);
+                // The evaluated text is the JSON body itself, sent as it is.
+                httpContent = new StringContent(jsonString ?? string.Empty, System.Text.Encoding.UTF8, "application/json");
 
             }
             else
@@ -864,8 +864,8 @@ namespace PostDataToWebApi
             // Reports the body-type radio choice for diffs, since UseJsonAsBody itself is excluded
             // through DiffJsonIgnore.
             var radioName = UseJsonAsBody
-                ? Resources.Radio_Default
-                : Resources.Radio_JSON;
+                ? Resources.Radio_JSON
+                : Resources.Radio_Default;
             result.Properties = result.Properties.Append(new DiffAddPropertyInfo()
             {
                 PropertyName = Resources.BodyType_Diff,
