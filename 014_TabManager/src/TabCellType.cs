@@ -7,7 +7,7 @@ using TabManager.Attribute;
 namespace TabManager
 {
     [Icon("pack://application:,,,/TabManager;component/Resources/Icon.png")]
-    [TabCellTypeStyleTemplateSupport]
+    [TabCellTypeStyleTemplateSupportAttribute]
     [SupportUsingScope(PageScope.Table, ListViewScope.None)]
     [Designer("TabManager.TabCellTypeDesigner, TabManager")]
     [ResourcesCategory("CellType_Category_Navigation")]

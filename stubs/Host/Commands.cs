@@ -130,7 +130,9 @@ namespace GrapeCity.Forguncy.Commands
 
         public virtual EditorSetting GetEditorSetting(PropertyDescriptor property, IBuilderCommandContext builderContext) => null;
 
-        public virtual ICommandEditor GetCommandEditor(IBuilderCommandContext context) => null;
+        public virtual ICommandEditor GetCommandEditor(IBuilderCommandContext context) => GetCommandEditor();
+
+        public virtual ICommandEditor GetCommandEditor() => null;
 
         public virtual IEnumerable<string> GetSearchTags() { yield break; }
 

@@ -34,3 +34,12 @@ namespace CommonUtilities.Log
             request.Headers.Add("ContextId", System.Guid.NewGuid().ToString());
     }
 }
+
+namespace CommonUtilities
+{
+    public static class StyleUtilities
+    {
+        /// <summary>Whether the application uses the host's newer style set; here it does not.</summary>
+        public static bool IsUseNewStyle() => false;
+    }
+}

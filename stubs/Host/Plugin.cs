@@ -29,6 +29,7 @@ namespace GrapeCity.Forguncy.Plugin
         public bool AcceptsRange { get; set; }
         public bool CanSelectResource { get; set; } = true;
         public bool SupportParameters { get; set; } = true;
+        public bool AcceptsReturn { get; set; }
         /// <summary>'|'-separated values the designer offers.</summary>
         public string RecommendedValues { get; set; }
     }
@@ -53,7 +54,140 @@ namespace GrapeCity.Forguncy.Plugin
     public class BoolPropertyAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Property)]
-    public class ListPropertyAttribute : Attribute { }
+    public class ListPropertyAttribute : Attribute
+    {
+        public int IndentLevel { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ListPropertyItemSettingAttribute : Attribute
+    {
+        public double DefaultWidth { get; set; }
+        public virtual string DefaultName { get; set; }
+    }
+
+    /// <summary>The caption of a run-time method's parameter.</summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class ItemDisplayNameAttribute : Attribute
+    {
+        private readonly string _displayName;
+        public ItemDisplayNameAttribute(string displayName) { _displayName = displayName; }
+        public virtual string DisplayName => _displayName;
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class RadioGroupPropertyAttribute : Attribute
+    {
+        public virtual string DisplayList { get; set; }
+        public virtual string ValueList { get; set; }
+    }
+
+    /// <summary>The property holds a command list that the designer edits.</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class CustomCommandObjectAttribute : Attribute
+    {
+        public virtual string InitParamValues { get; set; }
+    }
+
+    /// <summary>A cell-type method that page scripts may call at run time.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class RunTimeMethodAttribute : Attribute { }
+
+    /// <summary>A run-time module of the host that the cell type's script needs.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DependenceRuntimeModuleAttribute : Attribute
+    {
+        public DependenceRuntimeModuleAttribute(string moduleName) { ModuleName = moduleName; }
+        public string ModuleName { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SupportRefreshPreviewAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DisableDuplicatePropertyValueCopyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ImageValuePropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class CodeEditorPropertyAttribute : Attribute { }
+
+    [Flags]
+    public enum TableColumnKindFlags
+    {
+        Default = 1,
+        CalcColumn = 2,
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class BindingDataSourcePropertyAttribute : Attribute
+    {
+        public TableColumnKindFlags AutoGenerateColumnKind { get; set; } = TableColumnKindFlags.Default;
+        public virtual string Columns { get; set; }
+    }
+
+    public interface INamedObject
+    {
+        string Name { get; set; }
+    }
+
+    /// <summary>A table and columns that a cell reads its data from.</summary>
+    public interface IBindingDataSource { }
+
+    public class ImageValue
+    {
+        public string Name { get; set; }
+    }
+
+    public class ColumnScheme
+    {
+        public string Name { get; set; }
+        public string Type { get; set; }
+    }
+
+    public class GetDataByBindingDataSourceOptions
+    {
+        public bool IgnoreException { get; set; }
+    }
+
+    public class TableCheckInfo
+    {
+        public TableCheckInfo(string tableName) { TableName = tableName; }
+        public string TableName { get; }
+        public List<string> Columns { get; } = new List<string>();
+        public void AddColumns(IEnumerable<string> columns) => Columns.AddRange(columns);
+    }
+
+    public interface IReferenceTable
+    {
+        IEnumerable<LocatedObject<TableCheckInfo>> GetTableInfo(LocationIndicator location);
+        void RenameTableName(string oldName, string newName);
+        void RenameTableColumnName(string tableName, string oldName, string newName);
+    }
+
+    public interface IReferenceCommand
+    {
+        IEnumerable<LocatedObject<List<Commands.Command>>> GetCommandList(LocationIndicator location);
+    }
+
+    public interface IReferencePage
+    {
+        IEnumerable<LocatedObject<string>> GetPageNames(LocationIndicator location);
+        void RenamePageName(string oldName, string newName);
+    }
+
+    /// <summary>An object the designer treats as unset while it is empty.</summary>
+    public interface ISupportDeclareObjectEmpty
+    {
+        bool IsObjectEmpty();
+    }
+
+    public class BindingColumnForCreateBindingSource
+    {
+        public string ColumnName { get; set; }
+        public string BindingColumnName { get; set; }
+    }
 
     /// <summary>The property names a variable that the command writes its result to.</summary>
     [AttributeUsage(AttributeTargets.Property)]
@@ -169,11 +303,6 @@ namespace GrapeCity.Forguncy.Plugin
 
     public interface IListViewTemplateCellInfo : ICellInfoBase { }
 
-    public interface ICellInfo : ICellInfoBase
-    {
-        object CellType { get; }
-    }
-
     public interface ICommandCellInfo : ICellInfoBase
     {
         string Text { get; }
@@ -216,6 +345,9 @@ namespace GrapeCity.Forguncy.Plugin
 
     public static class PluginUtilities
     {
+        /// <summary>Where the host loaded each plug-in assembly from, for assemblies loaded from memory.</summary>
+        public static Dictionary<System.Reflection.Assembly, string> AssemblyLocationDictionary { get; } = new Dictionary<System.Reflection.Assembly, string>();
+
         /// <summary>A deep copy, made by a JSON round trip that keeps the runtime types.</summary>
         public static T CommonClone<T>(T obj)
         {
@@ -241,7 +373,24 @@ namespace GrapeCity.Forguncy.Plugin
         void RenameResourceName(string oldName, string newName);
     }
 
-    public interface ISupportUpgradeContext { }
+    public interface ISupportUpgradeContext
+    {
+        IBindingDataSource CreateBindingSource(string tableName, List<BindingColumnForCreateBindingSource> columns, object queryCondition);
+    }
+
+    /// <summary>Plain upgrade context: a binding source is the table, its column mapping and its condition.</summary>
+    public class SupportUpgradeContext : ISupportUpgradeContext
+    {
+        public class BindingSource : IBindingDataSource
+        {
+            public string TableName { get; set; }
+            public List<BindingColumnForCreateBindingSource> Columns { get; set; }
+            public object QueryCondition { get; set; }
+        }
+
+        public IBindingDataSource CreateBindingSource(string tableName, List<BindingColumnForCreateBindingSource> columns, object queryCondition) =>
+            new BindingSource { TableName = tableName, Columns = columns, QueryCondition = queryCondition };
+    }
 
     public interface ISupportUpgrade
     {
@@ -300,6 +449,8 @@ namespace GrapeCity.Forguncy.Plugin
         ISearchableCombobox GetSearchableCombobox();
         IDropDownSearchableCombobox GetDropDownSearchableCombobox();
         bool CheckFormulaName(string name);
+        Task<List<Dictionary<object, object>>> GetDataByBindingDataSourceAsync(IBindingDataSource bindingDataSource, GetDataByBindingDataSourceOptions options);
+        List<ColumnScheme> GetColumnSchemeByBindingDataSource(IBindingDataSource bindingDataSource);
         ICellInfoBase GetCell(IFormulaReferObject formula);
         FrameworkElement GetCodeEditorControl(CodeEditorLanguage language);
         bool CheckCellLocation(object cellLocation, bool allowRange, bool showError);
@@ -383,6 +534,13 @@ namespace GrapeCity.Forguncy.Plugin
         public virtual IEnumerable<IListViewInfoDesigner> EnumAllListViewInfos(string pageName) => pageName == PageName ? ListViews : new List<IListViewInfoDesigner>();
         public virtual IEnumerable<ITableInfo> EnumAllTableInfos() => Tables;
         public virtual ISearchableCombobox GetSearchableCombobox() => null;
+
+        /// <summary>The rows of each binding source, as the preview would read them.</summary>
+        public Dictionary<IBindingDataSource, List<Dictionary<object, object>>> Data { get; } = new Dictionary<IBindingDataSource, List<Dictionary<object, object>>>();
+        public virtual Task<List<Dictionary<object, object>>> GetDataByBindingDataSourceAsync(IBindingDataSource bindingDataSource, GetDataByBindingDataSourceOptions options) =>
+            Task.FromResult(bindingDataSource != null && Data.TryGetValue(bindingDataSource, out var rows) ? rows : new List<Dictionary<object, object>>());
+        public virtual List<ColumnScheme> GetColumnSchemeByBindingDataSource(IBindingDataSource bindingDataSource) =>
+            GetDataByBindingDataSourceAsync(bindingDataSource, null).Result.SelectMany(r => r.Keys).Distinct().Select(k => new ColumnScheme { Name = k?.ToString() }).ToList();
         public virtual IDropDownSearchableCombobox GetDropDownSearchableCombobox() => null;
 
         /// <summary>A variable name: a letter or '_' first, then letters, digits or '_'.</summary>
@@ -400,7 +558,7 @@ namespace GrapeCity.Forguncy.Plugin
     }
 
     /// <summary>Plain stand-in for a designer cell: where it stands and what it holds.</summary>
-    public class CellInfo : ICellInfo, IListViewTemplateCellInfo, ICommandCellInfo
+    public class CellInfo : CellTypes.ICellInfo, IListViewTemplateCellInfo, ICommandCellInfo
     {
         public IListViewInfoDesigner ListViewInfo { get; set; }
         public int RowIndex { get; set; }
@@ -408,6 +566,7 @@ namespace GrapeCity.Forguncy.Plugin
         public IBindingInfo BindingInfo { get; set; }
         public string ListViewColumnName { get; set; }
         public object CellType { get; set; }
+        public Dictionary<string, CellTypes.TemplatePartStyle> StyleTemplateInfo { get; set; }
         public string Text { get; set; }
         /// <summary>The reference the cell hands out for itself.</summary>
         public IFormulaReferObject FormulaReferObject { get; set; }

@@ -124,6 +124,16 @@ namespace TabManager.Control
             }
         }
 
+        private void OnListviewGotKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+            // Focusing an input inside a row selects that row.
+            var item = GetListViewItem(e.OriginalSource as DependencyObject);
+            if (item != null)
+            {
+                item.IsSelected = true;
+            }
+        }
+
         #region Private 方法
 
         /// <summary>
