@@ -107,6 +107,7 @@ public static class Program
         try
         {
             return member.GetParameters().Select((parameter, i) => i >= arguments.Count ? parameter.DefaultValue
+                : arguments[i].Type == JTokenType.Null ? null
                 : parameter.ParameterType == typeof(DataTable) ? ToDataTable((JObject)arguments[i])
                 : parameter.ParameterType == typeof(DataColumn) ? new DataColumn((string)arguments[i]["ColumnName"], Type.GetType((string)arguments[i]["DataType"]))
                 : arguments[i].ToObject(parameter.ParameterType)).ToArray();

@@ -131,19 +131,6 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
     public class TableForeignKeyInfo { }
 
-    public class DBTableInfo
-    {
-        public string Name { get; set; }
-        public string Schema { get; set; }
-        public string DBType { get; set; }
-    }
-
-    public class DBViewInfo : DBTableInfo
-    {
-        public bool IsUpdatable { get; set; }
-        public string CreateViewSql { get; set; }
-    }
-
     public class DBIndexColumn
     {
         public string ColumnName { get; set; }
@@ -239,6 +226,13 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool IsProcessTableConvertHide => false;
         public virtual bool IsNeedRestartServerAfterStoredProcedureInfoChangedInDataBase => false;
         public virtual bool IsAutoDisableTrigger => false;
+        public virtual bool IsSupportCreateProcess => true;
+        public virtual bool IsRowVersionSupportTimeStamp => true;
+        public virtual bool IsNeedSetRowVersionInDesigner => true;
+        public virtual bool IsTopQueryDisabled => false;
+        public virtual bool IsUserSetColumnPrimaryKey => false;
+        public virtual bool IsDatabaseConnectedByOdbcDriver => false;
+        public virtual bool IsSupportCreateListViewStatusCacheTable => true;
         public virtual bool ConvertProcessTableToLowerCase => false;
         public virtual bool IsAddTableSchemaWhenConvertTableOrView => false;
         public virtual bool IsStoredProcedureSupportReturnSet => false;
@@ -263,8 +257,8 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         public virtual Dictionary<string, int> GetExecuteSqlParamTypes() => new Dictionary<string, int>();
 
-        protected Dictionary<string, int> LoadDbTypes<T>(List<T> types) where T : Enum =>
-            types.ToDictionary(t => t.ToString(), t => Convert.ToInt32(t));
+        protected Dictionary<string, int> LoadDbTypes<T>(IEnumerable<T> types) where T : Enum =>
+            types.GroupBy(t => t.ToString()).ToDictionary(g => g.Key, g => Convert.ToInt32(g.First()));
 
         public virtual bool IsCurrentTimeStampDefaultValue(string defaultValue)
         {
@@ -299,6 +293,26 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool IsDbTypeSupportAggregate(string dbType) => true;
         public virtual bool IsSupportInsertColumn => true;
         public virtual bool IsSupportRowVersionColumn => true;
+        public virtual bool IsSupportCreateTable => true;
+        public virtual bool IsSupportRenameTable => true;
+        public virtual bool IsSupportCreateView => true;
+        public virtual bool IsSupportDropView => true;
+        public virtual bool IsSupportRenameView => true;
+        public virtual bool IsSupportCreateColumn => true;
+        public virtual bool IsSupportDropColumn => true;
+        public virtual bool IsSupportRenameColumn => true;
+        public virtual bool IsSupportChangeColumnRequired => true;
+        public virtual bool IsSupportChangeColumnUnique => true;
+        public virtual bool IsSupportChangeColumnDefaultValue => true;
+        public virtual bool IsSupportChangeColumnDataType => true;
+        public virtual bool IsSupportChangeColumnLength => true;
+        public virtual bool IsSupportEditLinkedTable => true;
+        public virtual bool IsSupportEditLinkedTableData => true;
+        public virtual bool IsSupportEditLinkedView => true;
+        public virtual bool IsSupportCallStoredProcedure => true;
+        public virtual bool IsSupportExecuteSqlCommand => true;
+        public virtual bool IsSupportConvertBuiltinTables => true;
+        public virtual bool IsTransactionSupportDDL => false;
     }
 
     public interface IMigrateSqlBuilderBase
@@ -316,6 +330,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
     }
 
     public interface IFormulaSqlTranslator { }
+
+    /// <summary>Quotes a name the way the database expects.</summary>
+    public interface IQuoteIdentifier
+    {
+        string QuoteIdentifier(string originalString);
+    }
 
     public interface ISupportLog
     {
@@ -372,4 +392,10 @@ namespace ForguncyCoreUtilities
     {
         public const string UpdateHelpColumnTableIndexName = "FGC_UpdateHelp_Index";
     }
+}
+
+namespace GrapeCity.Forguncy.DataBaseApi.Subqueries.Model
+{
+    // The host's sub-query model namespace, opened by the translators' using lines.
+    internal static class NamespaceAnchor { }
 }

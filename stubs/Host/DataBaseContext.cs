@@ -27,15 +27,17 @@ namespace GrapeCity.Forguncy.DataBaseApi
         bool UsingOriginalFunctionInOdbc { get; set; }
     }
 
+    /// <summary>A function call as translated: prefix, arguments joined by the separator (a comma
+    /// when unset), and the suffix (a closing parenthesis when unset).</summary>
     public class FgcTranslateInfo : ITranslateInfo
     {
-        public string Prefix { get; set; } = "";
-        public string Suffix { get; set; } = "";
-        public string Separator { get; set; } = "";
+        public string Prefix { get; set; }
+        public string Suffix { get; set; }
+        public string Separator { get; set; }
         public List<string> Args { get; set; } = new List<string>();
         public bool UsingOriginalFunctionInOdbc { get; set; }
 
-        public override string ToString() => Prefix + string.Join(Separator, Args) + Suffix;
+        public override string ToString() => Prefix + string.Join(Separator ?? ",", Args ?? new List<string>()) + (Suffix ?? ")");
     }
 
     public class FgcRelation
@@ -80,14 +82,37 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
 
     public class ColumnInfo
     {
+        public ColumnInfo()
+        {
+        }
+
+        public ColumnInfo(string dataType, int? columnSize)
+        {
+            DataType = dataType;
+            ColumnSize = columnSize;
+        }
+
+        public int? ColumnSize { get; set; }
         public string ColumnName { get; set; }
         public string DataType { get; set; }
         public Type Type { get; set; }
     }
 
-    public class FgcAutoGenreatedIDInfo { }
+    /// <summary>How an auto-generated text ID is formed: prefix, number of the given length, suffix.</summary>
+    public class FgcAutoGenreatedIDInfo
+    {
+        public string Prefix { get; set; }
+        public string Suffix { get; set; }
+        public int IdStrLength { get; set; }
+        public object Setting { get; set; }
+    }
 
-    public delegate string IDSqlStringHandler(string idColumnStr, string tableName, string fieldName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo);
+    /// <summary>A table the host links to; the auto-ID queries read it.</summary>
+    public class LinkedTableInfo
+    {
+        public string TableName { get; set; }
+        public string TableSchema { get; set; }
+    }
 
     public interface ISqlTranslatorContext
     {
@@ -109,7 +134,11 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         Func<IDBUtilities, IDataAccessContext, ResultSqlStringInfo, string> GetResultSqlString { get; set; }
         Dictionary<string, TranslateFunction> OtherCustomFunctions { get; }
         Dictionary<string, string> AggregationFunctionMap { get; }
+        string TableAlias { get; set; }
+        Func<string, string> GetDataColumnStr { get; set; }
         ITranslateInfo DefaultTranslateCalcIfFunction(IList<FgcSyntaxNode> expressionList);
+        ITranslateInfo DefaultTranslateCalcIsBlankFunction(IList<FgcSyntaxNode> expressionList);
+        string DefaultGetSQLFromTranslateInfo(ITranslateInfo translateInfo);
         List<string> GetTranslatedCalcExpressionList(IList<FgcSyntaxNode> expressionList);
         void AddDefaultValueToArgs(List<string> args, int index, string defaultValue);
     }
@@ -135,6 +164,26 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         public Func<IDBUtilities, IDataAccessContext, ResultSqlStringInfo, string> GetResultSqlString { get; set; }
         public Dictionary<string, TranslateFunction> OtherCustomFunctions { get; } = new Dictionary<string, TranslateFunction>();
         public Dictionary<string, string> AggregationFunctionMap { get; } = new Dictionary<string, string>();
+        public string TableAlias { get; set; }
+        public Func<string, string> GetDataColumnStr { get; set; }
+
+        public virtual ITranslateInfo DefaultTranslateCalcIsBlankFunction(IList<FgcSyntaxNode> expressionList) =>
+            new FgcTranslateInfo { Prefix = "(", Args = { GetTranslatedCalcExpressionList(expressionList)[0] + " IS NULL" } };
+
+        public virtual string DefaultGetSQLFromTranslateInfo(ITranslateInfo translateInfo) => translateInfo?.ToString();
+
+        /// <summary>
+        /// Translates one formula function the way the host's formula engine hands it to the
+        /// wrapper: through the translation the wrapper registered for it, else through a custom one.
+        /// </summary>
+        public string TranslateFunction(string functionName, params FgcSyntaxNode[] arguments)
+        {
+            var property = GetType().GetProperty("TranslateCalc" + functionName + "Function");
+            var translate = property?.GetValue(this) as TranslateFunction;
+            if (translate == null) OtherCustomFunctions.TryGetValue(functionName, out translate);
+            if (translate == null) throw new NotSupportedException(functionName);
+            return DefaultGetSQLFromTranslateInfo(translate(arguments));
+        }
 
         /// <summary>IF(condition, then, else) as a CASE expression.</summary>
         public virtual ITranslateInfo DefaultTranslateCalcIfFunction(IList<FgcSyntaxNode> expressionList)
@@ -163,10 +212,17 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
     public interface IAutoIDGeneratorContext
     {
         IAutoIDGenerator CreateIAutoIDGenerator();
-        IDSqlStringHandler GetNeverModeSqlString { get; set; }
-        IDSqlStringHandler GetReusingModeSqlString { get; set; }
+        Func<string, string, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetNeverModeSqlString { get; set; }
+        Func<string, string, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetReusingModeSqlString { get; set; }
+        Func<string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetWherePartToMatchID { get; set; }
+        Func<LinkedTableInfo, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, string> GenerateSqlString { get; set; }
+        Func<string> GetMidFunctionName { get; set; }
+        Func<LinkedTableInfo, string, string, bool> IsValueExists { get; set; }
         IAutoIDGeneratorDataBaseHelper DatabaseHelper { get; }
-        string GetWherePartToMatchID(string fieldName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo);
+        string GetIDColumnString(FgcAutoGenreatedIDInfo info);
+        string GetWildcardString(FgcAutoGenreatedIDInfo info);
+        string DefaultGetWherePartToMatchID(string columnName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo);
+        string DefaultGenerateSqlString(LinkedTableInfo tableInfo, string columnName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters);
     }
 
     /// <summary>Plain auto-ID context: rows keep the IDs the database generates; the ID queries the
@@ -174,10 +230,35 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
     public class AutoIDGeneratorContext : IAutoIDGeneratorContext, IAutoIDGenerator
     {
         public IAutoIDGenerator CreateIAutoIDGenerator() => this;
-        public IDSqlStringHandler GetNeverModeSqlString { get; set; }
-        public IDSqlStringHandler GetReusingModeSqlString { get; set; }
+        public Func<string, string, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetNeverModeSqlString { get; set; }
+        public Func<string, string, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetReusingModeSqlString { get; set; }
+        public Func<string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, ColumnInfo, string> GetWherePartToMatchID { get; set; }
+        public Func<LinkedTableInfo, string, FgcAutoGenreatedIDInfo, ICollection<DbParameter>, string> GenerateSqlString { get; set; }
+        public Func<string> GetMidFunctionName { get; set; }
+        public Func<LinkedTableInfo, string, string, bool> IsValueExists { get; set; }
         public IAutoIDGeneratorDataBaseHelper DatabaseHelper { get; set; }
-        public string GetWherePartToMatchID(string fieldName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo) => "";
+
+        public AutoIDGeneratorContext()
+        {
+            GetWherePartToMatchID = DefaultGetWherePartToMatchID;
+            GenerateSqlString = DefaultGenerateSqlString;
+            GetMidFunctionName = () => "SUBSTRING";
+        }
+
+        /// <summary>The wildcard the host matches an ID's number with; none here, so IDs match by length.</summary>
+        public virtual string GetWildcardString(FgcAutoGenreatedIDInfo info) => "";
+
+        /// <summary>The number part of the ID column: the text between its prefix and suffix.</summary>
+        public virtual string GetIDColumnString(FgcAutoGenreatedIDInfo info) =>
+            $"{GetMidFunctionName()}(@column, {(info?.Prefix?.Length ?? 0) + 1}, {info?.IdStrLength ?? 0})";
+
+        /// <summary>IDs that start with the prefix and end with the suffix.</summary>
+        public virtual string DefaultGetWherePartToMatchID(string columnName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo) =>
+            $"where {columnName} like '{info?.Prefix}%{info?.Suffix}'";
+
+        /// <summary>The query for the next ID, through the wrapper's own reuse-mode SQL.</summary>
+        public virtual string DefaultGenerateSqlString(LinkedTableInfo tableInfo, string columnName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters) =>
+            GetReusingModeSqlString?.Invoke(GetIDColumnString(info).Replace("@column", columnName), tableInfo?.TableName, columnName, info, parameters, null);
 
         public void UpdateDataRowWithAutoGeneratedID(string tableName, string tableSchema, DataRow row, Dictionary<string, FgcAutoGenreatedIDInfo> autoGenreatedIDInfos) { }
     }
@@ -186,12 +267,19 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
 
     public interface ISqlStringBuilderContext
     {
+        string ConnectionString { get; }
+        IQuoteIdentifier QuoteIdentifierProvider { get; set; }
+        Func<bool> ShouldDistinctParameters { get; set; }
         Func<FgcSqlSelectStrings, string> CombineSelectString { get; set; }
         BuildTopStringHandler BuildTopString { get; set; }
     }
 
+    /// <summary>Plain holder of the select-building hooks a wrapper registers.</summary>
     public class SqlStringBuilderContext : ISqlStringBuilderContext
     {
+        public string ConnectionString { get; set; }
+        public IQuoteIdentifier QuoteIdentifierProvider { get; set; }
+        public Func<bool> ShouldDistinctParameters { get; set; }
         public Func<FgcSqlSelectStrings, string> CombineSelectString { get; set; }
         public BuildTopStringHandler BuildTopString { get; set; }
     }

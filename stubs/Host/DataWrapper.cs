@@ -39,7 +39,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual string DataProviderName => GetType().Namespace;
         protected virtual bool SettingParameterTypeWhenUpdate => false;
 
-        protected IDictionary<string, string> BaseCommonlyStatements { get; } = new Dictionary<string, string>
+        protected static IDictionary<string, string> BaseCommonlyStatements { get; } = new Dictionary<string, string>
         {
             ["SELECT"] = "SELECT * FROM {0}",
         };
@@ -144,12 +144,16 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         public List<DbParameter> CreateParameterCollection() => new List<DbParameter>();
 
-        public string GetTableNameString(string tableName, string tableSchema) =>
+        public virtual string GetTableNameString(string tableName, string tableSchema) =>
             GetDBUtilities().GetWrapperFullName(tableName, EnsureTableSchema(tableSchema));
 
-        public string GetFieldNameString(string fieldName) => GetDBUtilities().GetObjectNameWithSeparator(fieldName);
+        public virtual string GetFieldNameString(string fieldName) => GetDBUtilities().GetObjectNameWithSeparator(fieldName);
 
-        protected string GetDbParameterName(int index) => (GetDBUtilities() as DBUtilities)?.GetDbParameterName(index) ?? "@p" + index;
+        /// <summary>The name of the next parameter to add to the collection.</summary>
+        protected virtual string GetDbParameterName(ICollection<DbParameter> parameters) =>
+            (GetDBUtilities() as DBUtilities)?.GetDbParameterName(parameters.Count) ?? "@p" + parameters.Count;
+
+        private const string SchemaOnlyQueryKey = "62E872D5-9527-4514-8A95-8AF403BF0E51";
 
         /// <summary>Each dictionary matches a row on all its columns; the dictionaries are OR'ed.</summary>
         public string GetWhereString(string tableSchema, string tableName, List<Dictionary<string, object>> query, ICollection<DbParameter> parameters)
@@ -158,6 +162,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
             var ors = new List<string>();
             foreach (var row in query)
             {
+                // The host's query for a table's structure alone: it matches no row.
+                if (row.ContainsKey(SchemaOnlyQueryKey))
+                {
+                    ors.Add("(1=0)");
+                    continue;
+                }
                 var ands = new List<string>();
                 foreach (var item in row)
                 {
@@ -166,7 +176,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
                         ands.Add(GetFieldNameString(item.Key) + " IS NULL");
                         continue;
                     }
-                    var name = GetDbParameterName(parameters.Count);
+                    var name = GetDbParameterName(parameters);
                     types.TryGetValue(item.Key, out var info);
                     parameters.Add(CreateDBDbParameter(name, item.Value, info ?? new ColumnInfo { ColumnName = item.Key }));
                     ands.Add(GetFieldNameString(item.Key) + " = " + name);
@@ -183,7 +193,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
             var names = new List<string>();
             foreach (var item in values)
             {
-                var name = GetDbParameterName(parameters.Count);
+                var name = GetDbParameterName(parameters);
                 columnTypes.TryGetValue(item.Key, out var info);
                 parameters.Add(CreateDBDbParameter(name, item.Value, info ?? new ColumnInfo { ColumnName = item.Key }));
                 names.Add(name);
@@ -213,7 +223,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
             _schemaCache.Remove(EnsureTableSchema(tableSchema) + "." + tableName);
         }
 
-        public Dictionary<string, ColumnInfo> GetTableDataTypeInfo(string tableName, string tableSchema)
+        protected virtual Dictionary<string, ColumnInfo> GetTableDataTypeInfo(string tableName, string tableSchema)
         {
             var result = new Dictionary<string, ColumnInfo>(StringComparer.OrdinalIgnoreCase);
             if (tableName == null) return result;
@@ -283,6 +293,22 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         // ---- the members wrappers override; the host calls them ----
 
+        /// <summary>Fills the table with the rows of the select, at most maxRows of them.</summary>
+        public virtual DataTable FillTable(DataTable dataTable, string tableName, string tableSchema, int? maxRows, string commandText = null, IEnumerable<DbParameter> parameters = null)
+        {
+            var parameterList = parameters?.ToList() ?? CreateParameterCollection();
+            commandText ??= GetSelectCommand(tableName, tableSchema, null, parameterList, maxRows);
+            return FillData(commandText, dataTable ?? new DataTable(tableName), parameterList);
+        }
+
+        /// <summary>Gives the table the columns of the adapter's select.</summary>
+        protected virtual void FillingTableSchema(DbDataAdapter adapter, DataTable dataTable) => adapter.ForguncyFillSchema(dataTable, SchemaType.Source, Logs);
+
+        public virtual List<global::Forguncy.DBFkInfo> GetDBTableForeignKeyInfo() =>
+            GetRelationTable().Select(r => new global::Forguncy.DBFkInfo { FKTable = r.FKTable, FKColumn = r.FKColumn, PKTable = r.PKTable, PKColumn = r.PKColumn, ConstraintName = r.ConstraintName }).ToList();
+
+        public virtual DataTable GetSqlDataTypes(string tableName, string tableSchema) => null;
+
         public virtual void RemoveTableIndexes(string tableSchema, IEnumerable<string> indexes) { }
 
         protected virtual string GetValidateColumnNamesSQL(string tableParameterName, string tableSchemaParameterName) => null;
@@ -291,8 +317,9 @@ namespace GrapeCity.Forguncy.DataBaseApi
         protected List<string> GetValidateColumnNames(string tableName, string tableSchema)
         {
             tableSchema = EnsureTableSchema(tableSchema);
-            var parameters = new List<DbParameter> { CreateDBDbParameter(GetDbParameterName(0), tableName, new ColumnInfo()) };
-            if (tableSchema != null) parameters.Add(CreateDBDbParameter(GetDbParameterName(1), tableSchema, new ColumnInfo()));
+            var parameters = new List<DbParameter>();
+            parameters.Add(CreateDBDbParameter(GetDbParameterName(parameters), tableName, new ColumnInfo()));
+            if (tableSchema != null) parameters.Add(CreateDBDbParameter(GetDbParameterName(parameters), tableSchema, new ColumnInfo()));
             var sql = GetValidateColumnNamesSQL(parameters[0].ParameterName, tableSchema == null ? null : parameters[1].ParameterName);
             return FillData(sql, null, parameters).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList();
         }
@@ -316,7 +343,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
             foreach (DataColumn column in table.Columns)
             {
                 if (column.AutoIncrement) continue;
-                var name = GetDbParameterName(parameters.Count);
+                var name = GetDbParameterName(parameters);
                 columnTypes.TryGetValue(column.ColumnName, out var info);
                 parameters.Add(CreateDBDbParameter(name, row[column], info ?? new ColumnInfo { ColumnName = column.ColumnName }));
                 names.Add(name);
@@ -400,7 +427,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
             var sets = new List<string>();
             foreach (var item in newValues)
             {
-                var name = GetDbParameterName(parameters.Count);
+                var name = GetDbParameterName(parameters);
                 parameters.Add(CreateDBDbParameter(name, item.Value, new ColumnInfo { ColumnName = item.Key }));
                 sets.Add(GetFieldNameString(item.Key) + " = " + name);
             }
@@ -417,6 +444,25 @@ namespace GrapeCity.Forguncy.DataBaseApi
         }
 
         protected virtual void Dispose(bool disposing) { }
+    }
+
+    /// <summary>The host's cache of table schemas read from a database; plain, per process.</summary>
+    public static class TableDataCache
+    {
+        private static readonly Dictionary<string, DataTable> Cache = new Dictionary<string, DataTable>();
+
+        private static string Key(string connectionString, string tableName, string tableSchema, string kind) => $"{connectionString}|{tableSchema}|{tableName}|{kind}";
+
+        public static DataTable GetCachedSchema(string connectionString, string tableName, string tableSchema, string kind) =>
+            Cache.TryGetValue(Key(connectionString, tableName, tableSchema, kind), out var schema) ? schema : null;
+
+        public static void SetCachedSchema(string connectionString, string tableName, string tableSchema, string kind, DataTable schema) =>
+            Cache[Key(connectionString, tableName, tableSchema, kind)] = schema;
+
+        public static void TableRemoved(string connectionString, string tableName, string tableSchema)
+        {
+            foreach (var key in Cache.Keys.Where(k => k.StartsWith($"{connectionString}|{tableSchema}|{tableName}|")).ToList()) Cache.Remove(key);
+        }
     }
 
     /// <summary>The host's cache of user-chosen row-version columns; plain, per process.</summary>
@@ -609,8 +655,27 @@ namespace ForguncyCoreUtilities
 
 namespace Forguncy
 {
-    // The host's shared namespace, opened by the wrappers' using lines.
-    internal static class NamespaceAnchor { }
+    public class DBTableInfo
+    {
+        public string Name { get; set; }
+        public string Schema { get; set; }
+        public string DBType { get; set; }
+    }
+
+    public class DBViewInfo : DBTableInfo
+    {
+        public bool IsUpdatable { get; set; }
+        public string CreateViewSql { get; set; }
+    }
+
+    public class DBFkInfo
+    {
+        public string ConstraintName { get; set; }
+        public string FKTable { get; set; }
+        public string FKColumn { get; set; }
+        public string PKTable { get; set; }
+        public string PKColumn { get; set; }
+    }
 }
 
 namespace Forguncy.Log.Abstractions

@@ -262,8 +262,9 @@ namespace OdbcDbWrapper
         /// <returns></returns>
         public override bool IsTableExist(string tableSchema, string tableName)
         {
-            // A table counts as existing only when both name and schema match, ignoring case.
-            return GetDBAllTableInfo().Any(s => s.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase) && s.Schema.Equals(tableSchema, StringComparison.OrdinalIgnoreCase));
+            // A table counts as existing when its name matches, ignoring case, and so does its schema
+            // where one is given; a driver may report no schema at all.
+            return GetDBAllTableInfo().Any(s => s.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase) && (string.IsNullOrEmpty(tableSchema) || string.Equals(s.Schema, tableSchema, StringComparison.OrdinalIgnoreCase)));
         }
 
         /// <summary>
