@@ -72,6 +72,8 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public long AutoIncrementStep { get; set; } = 1;
         public bool IsPrimaryKey { get; set; }
         public List<string> UQConstraintNames { get; set; }
+        /// <summary>The names of the column's default-value constraints.</summary>
+        public List<string> DKConstraintNames { get; set; }
 
         /// <summary>The properties whose values differ from the other definition.</summary>
         public ColumnPropertyType PropertyDiff(FgcColumnDefine other)
@@ -97,8 +99,41 @@ namespace GrapeCity.Forguncy.DataBaseApi
             other != null && (PrimaryKeys ?? new List<string>()).SequenceEqual(other.PrimaryKeys ?? new List<string>(), StringComparer.OrdinalIgnoreCase);
     }
 
+    /// <summary>A column a select reads: its table and name.</summary>
+    public class BindingInfo
+    {
+        public string TableName { get; set; }
+        public string ColumnName { get; set; }
+    }
+
+    public class OrderByItem
+    {
+        public string ColumnName { get; set; }
+        public bool IsDescending { get; set; }
+    }
+
+    public class OrderBySqlCondition
+    {
+        public List<OrderByItem> Items { get; set; } = new List<OrderByItem>();
+    }
+
+    public enum TextCompareType
+    {
+        Equal,
+        NotEqual,
+        StartWith,
+        NotStartWith,
+        EndWith,
+        NotEndWith,
+        Contains,
+        NotContains,
+        Like,
+    }
+
     public class FgcSqlSelectStrings
     {
+        public OffsetSqlCondition OffsetCondition { get; set; }
+        public string RowNumberColumnAsName { get; set; }
         public string OriginalSelectString { get; set; }
         public string WhereString { get; set; }
         public string GroupByString { get; set; }
@@ -233,6 +268,13 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool IsUserSetColumnPrimaryKey => false;
         public virtual bool IsDatabaseConnectedByOdbcDriver => false;
         public virtual bool IsSupportCreateListViewStatusCacheTable => true;
+        public virtual int MaxUserInfoTableNameLength => 64;
+        public virtual bool IsVarCharDataTypeSupportMax => false;
+        public virtual bool IsUniqueDataTypeSupportSetLength => true;
+        public virtual bool IsStoredProcedureSupportReturningValue => false;
+        public virtual bool IsTableSupportOldWorkflow => true;
+        /// <summary>The column name a value names, as the database spells it.</summary>
+        public virtual string GetColumnNameAction(string columnValue) => columnValue;
         public virtual bool ConvertProcessTableToLowerCase => false;
         public virtual bool IsAddTableSchemaWhenConvertTableOrView => false;
         public virtual bool IsStoredProcedureSupportReturnSet => false;
@@ -367,6 +409,9 @@ namespace GrapeCity.Forguncy.DataBaseApi
     public interface IAutoIDGeneratorDataBaseHelper
     {
         string TableAliasKeyWord { get; }
+        string GetTableNameString(string tableName, string tableSchema);
+        string GetFieldNameString(string fieldName);
+        string CreateParameter(object value, ICollection<DbParameter> parameters, ColumnInfo columnInfo);
         ColumnInfo GetColumnInfoFromDb(string tableSchema, string tableName, string columnName);
     }
 
@@ -397,5 +442,11 @@ namespace ForguncyCoreUtilities
 namespace GrapeCity.Forguncy.DataBaseApi.Subqueries.Model
 {
     // The host's sub-query model namespace, opened by the translators' using lines.
+    internal static class NamespaceAnchor { }
+}
+
+namespace GrapeCity.Forguncy.DataBaseApi.SqlBuilders
+{
+    // The host's SQL builder namespace, opened by the migrate builders' using lines.
     internal static class NamespaceAnchor { }
 }

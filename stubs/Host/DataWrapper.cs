@@ -155,6 +155,14 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         private const string SchemaOnlyQueryKey = "62E872D5-9527-4514-8A95-8AF403BF0E51";
 
+        /// <summary>Adds a parameter of the value under the next name, which it gives.</summary>
+        public string CreateParameter(object value, ICollection<DbParameter> parameters, ColumnInfo columnInfo)
+        {
+            var name = GetDbParameterName(parameters);
+            parameters.Add(CreateDBDbParameter(name, value, columnInfo ?? new ColumnInfo()));
+            return name;
+        }
+
         /// <summary>Each dictionary matches a row on all its columns; the dictionaries are OR'ed.</summary>
         public string GetWhereString(string tableSchema, string tableName, List<Dictionary<string, object>> query, ICollection<DbParameter> parameters)
         {
@@ -546,7 +554,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
             names.Contains(name, StringComparer.OrdinalIgnoreCase);
 
         /// <summary>A copy of the table whose text columns without a length get the limit.</summary>
-        public static DataTable GetAutoFitColumnTable(DataTable dataTable, int limit)
+        public static DataTable GetAutoFitColumnTable(this DataTable dataTable, int limit)
         {
             var copy = dataTable.Clone();
             foreach (DataColumn column in copy.Columns)
@@ -557,7 +565,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         }
 
         /// <summary>The name with the first number appended that the set does not hold: ID1, ID2, …</summary>
-        public static string GetDefaultName(string name, ICollection<string> names)
+        public static string GetDefaultName(this string name, ICollection<string> names)
         {
             var i = 1;
             while (names.Contains(name + i)) i++;
