@@ -14,9 +14,33 @@ namespace OracleWrapper
     {
         private const string PIStr = "ACOS(-1)";
 
-        private static readonly FgcOperatorKind[] _returnDecimalOperator;
-        private static readonly string[] _returnDecimalFunctions;
-        private static readonly string[] _roundFunctions;
+        private static readonly FgcOperatorKind[] _returnDecimalOperator =
+        {
+            FgcOperatorKind.Add,
+            FgcOperatorKind.Subtract,
+            FgcOperatorKind.Multiply,
+            FgcOperatorKind.Divide
+        };
+        private static readonly string[] _returnDecimalFunctions =
+        {
+            "AVG",
+            "MIN",
+            "MAX",
+            "SUM",
+            "NOW",
+            "TODAY",
+            "AVGIF",
+            "MAXIF",
+            "MINIF",
+            "SUMIF",
+        };
+        private static readonly string[] _roundFunctions =
+        {
+            "ROUND",
+            "CEILING",
+            "FLOOR",
+            "TRUNC"
+        };
 
         private ISqlTranslatorContext _sqlTranslator;
         private List<bool> _shouldHandlePrecisionList = new List<bool>();

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using ForguncyDataAccess;
 using GrapeCity.Forguncy.DataBaseApi.Context;
 
 namespace GrapeCity.Forguncy.DataBaseApi
@@ -15,18 +16,70 @@ namespace GrapeCity.Forguncy.DataBaseApi
     public enum CreateObjectOption
     {
         None = 0,
+        Default = None,
         CreateTableIfNotExists = 1,
         CreateIndexIfNotExists = 2,
         ThrowErrorWithNewNameIfNameConflict = 4,
+        OrReplace = 8,
+        Replace = OrReplace,
+        Temporary = 16,
+        DropFirst = 32,
+        CREATE_WITH_FKEY = 64,
+        CREATE_INDEXES = 128,
     }
 
     public enum ColumnUpdateType
     {
         DefaultValue,
+        Default = DefaultValue,
         Unique,
+        UniqueData = Unique,
         Required,
+        Require = Required,
+        RequireData = Required,
         Nullable,
         AutoIncrement,
+    }
+
+    /// <summary>The kind of database object a CREATE statement makes; the name is the SQL keyword.</summary>
+    public enum ObjectType
+    {
+        Table,
+        View,
+        Trigger,
+        Sequence,
+        Procedure,
+        Index,
+    }
+
+    public enum TriggerType
+    {
+        Before,
+        After,
+        InsteadOf,
+    }
+
+    /// <summary>The statement a trigger fires on; the name is the SQL keyword.</summary>
+    public enum OperatingType
+    {
+        INSERT,
+        UPDATE,
+        DELETE,
+    }
+
+    public enum FgcOperatorKind
+    {
+        Add,
+        Subtract,
+        Multiply,
+        Divide,
+        Concatenate,
+        Equal,
+        NotEqual,
+        Less,
+        LessOrEqual,
+        Greater,
+        GreaterOrEqual,
     }
 
     [Flags]
@@ -99,58 +152,6 @@ namespace GrapeCity.Forguncy.DataBaseApi
             other != null && (PrimaryKeys ?? new List<string>()).SequenceEqual(other.PrimaryKeys ?? new List<string>(), StringComparer.OrdinalIgnoreCase);
     }
 
-    /// <summary>A column a select reads: its table and name.</summary>
-    public class BindingInfo
-    {
-        public string TableName { get; set; }
-        public string ColumnName { get; set; }
-    }
-
-    public class OrderByItem
-    {
-        public string ColumnName { get; set; }
-        public bool IsDescending { get; set; }
-    }
-
-    public class OrderBySqlCondition
-    {
-        public List<OrderByItem> Items { get; set; } = new List<OrderByItem>();
-    }
-
-    public enum TextCompareType
-    {
-        Equal,
-        NotEqual,
-        StartWith,
-        NotStartWith,
-        EndWith,
-        NotEndWith,
-        Contains,
-        NotContains,
-        Like,
-    }
-
-    public class FgcSqlSelectStrings
-    {
-        public OffsetSqlCondition OffsetCondition { get; set; }
-        public string RowNumberColumnAsName { get; set; }
-        public string OriginalSelectString { get; set; }
-        public string WhereString { get; set; }
-        public string GroupByString { get; set; }
-        public string OrderByString { get; set; }
-        public string TopString { get; set; }
-    }
-
-    public class TopSqlConditionBase
-    {
-        public int TopCount { get; set; }
-    }
-
-    public class OffsetSqlCondition
-    {
-        public int Offset { get; set; }
-    }
-
     public class FgcRelationInfo
     {
         public string FKTable { get; set; }
@@ -165,11 +166,6 @@ namespace GrapeCity.Forguncy.DataBaseApi
     }
 
     public class TableForeignKeyInfo { }
-
-    public class DBIndexColumn
-    {
-        public string ColumnName { get; set; }
-    }
 
     public class DBTableIndex
     {
@@ -208,6 +204,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public string Name { get; set; }
         public string DataType { get; set; }
         public object Value { get; set; }
+        public int Sequence { get; set; }
         public ParameterDirection Direction { get; set; } = ParameterDirection.Input;
         public object Clone() => MemberwiseClone();
     }
@@ -268,6 +265,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public virtual bool IsUserSetColumnPrimaryKey => false;
         public virtual bool IsDatabaseConnectedByOdbcDriver => false;
         public virtual bool IsSupportCreateListViewStatusCacheTable => true;
+        public virtual bool IsNeedWorkFlowHistoryID => false;
+        public virtual bool IsNeedWorkFlowTableIDColumnIsString => false;
+        public virtual bool IsOnlyShowCurrentUserTableWhenImportDatabase => false;
+        public virtual bool IsEmptyTreatedAsNull => false;
+        /// <summary>A new ID for a workflow history row, where the database does not make one.</summary>
+        public virtual object GetWorkFlowHistoryID() => null;
         public virtual int MaxUserInfoTableNameLength => 64;
         public virtual bool IsVarCharDataTypeSupportMax => false;
         public virtual bool IsUniqueDataTypeSupportSetLength => true;
@@ -301,6 +304,8 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         protected Dictionary<string, int> LoadDbTypes<T>(IEnumerable<T> types) where T : Enum =>
             types.GroupBy(t => t.ToString()).ToDictionary(g => g.Key, g => Convert.ToInt32(g.First()));
+
+        public virtual bool IsTimeStampColumnType(string columnType) => columnType?.StartsWith("TIMESTAMP", StringComparison.OrdinalIgnoreCase) == true;
 
         public virtual bool IsCurrentTimeStampDefaultValue(string defaultValue)
         {
@@ -436,6 +441,7 @@ namespace ForguncyCoreUtilities
     public static class FgcDBNameManager
     {
         public const string UpdateHelpColumnTableIndexName = "FGC_UpdateHelp_Index";
+        public const string UpdateHelpColumnName = "FGC_UpdateHelp";
     }
 }
 
@@ -449,4 +455,101 @@ namespace GrapeCity.Forguncy.DataBaseApi.SqlBuilders
 {
     // The host's SQL builder namespace, opened by the migrate builders' using lines.
     internal static class NamespaceAnchor { }
+}
+
+namespace ForguncyDataAccess
+{
+    /// <summary>A column a select reads: its table and name.</summary>
+    public class BindingInfo
+    {
+        public string TableName { get; set; }
+        public string ColumnName { get; set; }
+    }
+
+    /// <summary>A column read through a CASE WHEN condition.</summary>
+    public class BindingInfoWithCondition : BindingInfo
+    {
+        public ISqlCondition CaseWhenCondition { get; set; }
+    }
+
+    /// <summary>A WHERE condition: a leaf compares a column with a value, a group holds others.</summary>
+    public interface ISqlCondition
+    {
+        IEnumerable<ISqlCondition> EnumChildrenConditions();
+    }
+
+    public class SqlConditionBase : ISqlCondition
+    {
+        public string ColumnName { get; set; }
+        public object Value { get; set; }
+        public virtual IEnumerable<ISqlCondition> EnumChildrenConditions() { yield return this; }
+    }
+
+    /// <summary>A text comparison of a column with a value.</summary>
+    public class TextCESqlCondition : SqlConditionBase
+    {
+        public TextCompareType CompareType { get; set; }
+    }
+
+    public class GroupSqlCondition : ISqlCondition
+    {
+        public List<ISqlCondition> Conditions { get; set; } = new List<ISqlCondition>();
+        public IEnumerable<ISqlCondition> EnumChildrenConditions() => Conditions.SelectMany(c => c.EnumChildrenConditions());
+    }
+
+    /// <summary>What a select is built from: the table, its columns, the condition and paging.</summary>
+    public class FgcSqlConditions
+    {
+        public string TableName { get; set; }
+        public List<BindingInfo> BindingInfos { get; set; } = new List<BindingInfo>();
+        public ISqlCondition SqlCondition { get; set; }
+        public TopSqlConditionBase TopCondition { get; set; }
+        public OffsetSqlCondition OffsetCondition { get; set; }
+        public OrderBySqlCondition OrderByCondition { get; set; }
+    }
+
+    public class OrderByItem
+    {
+        public string ColumnName { get; set; }
+        public bool IsDescending { get; set; }
+    }
+
+    public class OrderBySqlCondition
+    {
+        public List<OrderByItem> Items { get; set; } = new List<OrderByItem>();
+    }
+
+    public enum TextCompareType
+    {
+        Equal,
+        NotEqual,
+        StartWith,
+        NotStartWith,
+        EndWith,
+        NotEndWith,
+        Contains,
+        NotContains,
+        Like,
+    }
+
+    public class FgcSqlSelectStrings
+    {
+        public OffsetSqlCondition OffsetCondition { get; set; }
+        public string RowNumberColumnAsName { get; set; }
+        public string OriginalSelectString { get; set; }
+        public string WhereString { get; set; }
+        public string GroupByString { get; set; }
+        public string OrderByString { get; set; }
+        public string TopString { get; set; }
+    }
+
+    public class TopSqlConditionBase
+    {
+        public int TopCount { get; set; }
+    }
+
+    public class OffsetSqlCondition
+    {
+        public int Offset { get; set; }
+    }
 }

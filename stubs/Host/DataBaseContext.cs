@@ -18,6 +18,20 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public override string ToString() => Text;
     }
 
+    /// <summary>A function call in a formula: its name (upper case) and arguments.</summary>
+    public class FgcFunctionNode : FgcSyntaxNode
+    {
+        public string Name { get; set; }
+        public List<FgcSyntaxNode> Arguments { get; set; } = new List<FgcSyntaxNode>();
+    }
+
+    public class FgcOperatorNode : FgcSyntaxNode
+    {
+        public FgcOperatorKind Kind { get; set; }
+        public FgcSyntaxNode Left { get; set; }
+        public FgcSyntaxNode Right { get; set; }
+    }
+
     public class FgcConstNode : FgcSyntaxNode
     {
         public object Value { get; set; }
@@ -73,17 +87,16 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
     public static class DBTranslateHelper
     {
-        /// <summary>Registers each public method of the translator whose name is a custom function.</summary>
+        /// <summary>Registers each TranslateCalc{Name}Function of the translator, public or protected, under its name.</summary>
         public static void VisitCustomTranslateFunctions<T>(Dictionary<string, TranslateFunction> functions, T translator)
         {
             if (functions == null) return;
-            foreach (var name in functions.Keys.ToList())
+            foreach (var method in typeof(T).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
-                var method = typeof(T).GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
-                if (method != null)
-                {
-                    functions[name] = (TranslateFunction)Delegate.CreateDelegate(typeof(TranslateFunction), translator, method);
-                }
+                var match = System.Text.RegularExpressions.Regex.Match(method.Name, "^TranslateCalc(\\w+)Function$");
+                var parameters = method.GetParameters();
+                if (!match.Success || method.ReturnType != typeof(ITranslateInfo) || parameters.Length != 1 || parameters[0].ParameterType != typeof(IList<FgcSyntaxNode>)) continue;
+                functions[match.Groups[1].Value.ToUpperInvariant()] = (TranslateFunction)Delegate.CreateDelegate(typeof(TranslateFunction), translator, method);
             }
         }
     }
@@ -91,25 +104,9 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
 namespace GrapeCity.Forguncy.DataBaseApi.Context
 {
+    using ForguncyDataAccess;
+
     public interface IDataAccessContext { }
-
-    public class ColumnInfo
-    {
-        public ColumnInfo()
-        {
-        }
-
-        public ColumnInfo(string dataType, int? columnSize)
-        {
-            DataType = dataType;
-            ColumnSize = columnSize;
-        }
-
-        public int? ColumnSize { get; set; }
-        public string ColumnName { get; set; }
-        public string DataType { get; set; }
-        public Type Type { get; set; }
-    }
 
     /// <summary>How an auto-generated text ID is formed: prefix, number of the given length, suffix.</summary>
     public class FgcAutoGenreatedIDInfo
@@ -163,6 +160,10 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         Func<string, string> GetDataColumnStr { get; set; }
         Func<FgcConstNode, string> TranslateCalcConstantExpression { get; set; }
         Func<string, string, string, string, string> CombineLISTAggregationSQL { get; set; }
+        Action InitializeBeforeTranslate { get; set; }
+        Func<FgcSyntaxNode, string> TranslateExpression { get; set; }
+        void DefaultInitializeBeforeTranslate();
+        string DefaultTranslateExpression(FgcSyntaxNode node);
         ITranslateInfo DefaultTranslateCalcIfFunction(IList<FgcSyntaxNode> expressionList);
         ITranslateInfo DefaultTranslateCalcIsBlankFunction(IList<FgcSyntaxNode> expressionList);
         string DefaultGetSQLFromTranslateInfo(ITranslateInfo translateInfo);
@@ -189,52 +190,74 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         public TranslateFunction TranslateCalcAtan2Function { get; set; }
         public TranslateFunction TranslateCalcIfFunction { get; set; }
         public Func<IDBUtilities, IDataAccessContext, ResultSqlStringInfo, string> GetResultSqlString { get; set; }
-        public Dictionary<string, TranslateFunction> OtherCustomFunctions { get; } = new Dictionary<string, TranslateFunction>();
+        public Dictionary<string, TranslateFunction> OtherCustomFunctions { get; } = new Dictionary<string, TranslateFunction>(StringComparer.OrdinalIgnoreCase);
         public Dictionary<string, string> AggregationFunctionMap { get; } = new Dictionary<string, string>();
         public string TableAlias { get; set; }
         public Func<string, string> GetDataColumnStr { get; set; }
         public Func<FgcConstNode, string> TranslateCalcConstantExpression { get; set; }
         public Func<string, string, string, string, string> CombineLISTAggregationSQL { get; set; }
+        public Action InitializeBeforeTranslate { get; set; }
+        public Func<FgcSyntaxNode, string> TranslateExpression { get; set; }
+
+        public virtual void DefaultInitializeBeforeTranslate() { }
+
+        /// <summary>
+        /// One node as SQL: a function through the translation the wrapper registered for it (a
+        /// function it leaves alone keeps its name, as in the host's default dialect), an operator
+        /// between its operands, a constant through the wrapper's constant translation.
+        /// </summary>
+        public virtual string DefaultTranslateExpression(FgcSyntaxNode node)
+        {
+            switch (node)
+            {
+                case FgcFunctionNode function:
+                    var property = GetType().GetProperty("TranslateCalc" + function.Name + "Function", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                    var translate = property?.GetValue(this) as TranslateFunction;
+                    if (translate == null) OtherCustomFunctions.TryGetValue(function.Name, out translate);
+                    var info = translate != null ? translate(function.Arguments)
+                        : new FgcTranslateInfo { Prefix = function.Name + "(", Args = GetTranslatedCalcExpressionList(function.Arguments) };
+                    return DefaultGetSQLFromTranslateInfo(info);
+                case FgcOperatorNode op:
+                    var symbol = op.Kind switch { FgcOperatorKind.Add => "+", FgcOperatorKind.Subtract => "-", FgcOperatorKind.Multiply => "*", FgcOperatorKind.Divide => "/", _ => op.Kind.ToString() };
+                    return "(" + Translate(op.Left) + " " + symbol + " " + Translate(op.Right) + ")";
+                case FgcConstNode constant:
+                    return TranslateCalcConstantExpression != null ? TranslateCalcConstantExpression(constant) : node.Text ?? constant.Value?.ToString();
+                default:
+                    return node?.Text;
+            }
+        }
+
+        private string Translate(FgcSyntaxNode node) => (TranslateExpression ?? DefaultTranslateExpression)(node);
 
         public virtual ITranslateInfo DefaultTranslateCalcIsBlankFunction(IList<FgcSyntaxNode> expressionList) =>
             new FgcTranslateInfo { Prefix = "(", Args = { GetTranslatedCalcExpressionList(expressionList)[0] + " IS NULL" } };
 
         public virtual string DefaultGetSQLFromTranslateInfo(ITranslateInfo translateInfo) => translateInfo?.ToString();
 
-        /// <summary>
-        /// Translates one formula function the way the host's formula engine hands it to the
-        /// wrapper: through the translation the wrapper registered for it, else through a custom one.
-        /// </summary>
-        public string TranslateFunction(string functionName, params FgcSyntaxNode[] arguments)
-        {
-            var property = GetType().GetProperty("TranslateCalc" + functionName + "Function");
-            var translate = property?.GetValue(this) as TranslateFunction;
-            if (translate == null) OtherCustomFunctions.TryGetValue(functionName, out translate);
-            // A function the wrapper leaves alone keeps its name, in the host's default dialect.
-            var info = translate != null ? translate(arguments)
-                : new FgcTranslateInfo { Prefix = functionName.ToUpperInvariant() + "(", Args = GetTranslatedCalcExpressionList(arguments) };
-            return DefaultGetSQLFromTranslateInfo(info);
-        }
-
         /// <summary>IF(condition, then, else) as a CASE expression.</summary>
         public virtual ITranslateInfo DefaultTranslateCalcIfFunction(IList<FgcSyntaxNode> expressionList)
         {
             var args = GetTranslatedCalcExpressionList(expressionList);
             AddDefaultValueToArgs(args, 2, "NULL");
-            return new FgcTranslateInfo { Prefix = "CASE WHEN ", Args = { args[0], " THEN ", args[1], " ELSE ", args[2] }, Suffix = " END" };
+            return new FgcTranslateInfo { Prefix = "CASE WHEN ", Args = { args[0], " THEN ", args[1], " ELSE ", args[2] }, Separator = "", Suffix = " END" };
         }
 
-        /// <summary>Each argument's SQL: a constant through the wrapper's constant translation, any other node its text.</summary>
+        /// <summary>Each argument's SQL, through the expression translation.</summary>
         public virtual List<string> GetTranslatedCalcExpressionList(IList<FgcSyntaxNode> expressionList) =>
-            expressionList.Select(node => node is FgcConstNode constNode && TranslateCalcConstantExpression != null
-                ? TranslateCalcConstantExpression(constNode)
-                : node?.Text ?? (node as FgcConstNode)?.Value?.ToString()).ToList();
+            expressionList.Select(Translate).ToList();
 
         /// <summary>Fills a missing argument at the index with its default.</summary>
         public virtual void AddDefaultValueToArgs(List<string> args, int index, string defaultValue)
         {
             while (args.Count < index) args.Add(null);
             if (args.Count == index) args.Add(defaultValue);
+        }
+
+        /// <summary>Translates one formula function the way the host's formula engine hands it to the wrapper.</summary>
+        public string TranslateFunction(string functionName, params FgcSyntaxNode[] arguments)
+        {
+            (InitializeBeforeTranslate ?? DefaultInitializeBeforeTranslate)();
+            return Translate(new FgcFunctionNode { Name = functionName.ToUpperInvariant(), Arguments = arguments.ToList() });
         }
     }
 
@@ -312,6 +335,10 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         Func<string, string> BuildStrSqlParamValue { get; set; }
         Func<List<string>, string> GetRowNumberColumnName { get; set; }
         Func<TextCompareType, object, string, bool, string> GetTextCompareString { get; set; }
+        Func<TextCESqlCondition, List<DbParameter>, string, IEnumerable<object>, string> GetInQuerySqlString { get; set; }
+        string DefaultGetInQuerySqlString(TextCESqlCondition condition, List<DbParameter> parameters, string fieldString, IEnumerable<object> list);
+        string DefaultBuildSelectString(FgcSqlConditions sqlConditions);
+        string DefaultBuildSelectRowCountString(FgcSqlConditions sqlConditions);
         List<string> DefaultBuildColumnSqlStringList(string tableName, IEnumerable<KeyValuePair<BindingInfo, bool>> columnBindingInfos, OrderBySqlCondition orderByCondition, OffsetSqlCondition offsetCondition, List<DbParameter> parameterList);
         string BuildOrderByString(OrderBySqlCondition orderByCondition, List<DbParameter> parameterList);
         string DefaultCombineSelectString(FgcSqlSelectStrings selectStrings);
@@ -333,6 +360,70 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
         public Func<string, string> BuildStrSqlParamValue { get; set; }
         public Func<List<string>, string> GetRowNumberColumnName { get; set; }
         public Func<TextCompareType, object, string, bool, string> GetTextCompareString { get; set; }
+        public Func<TextCESqlCondition, List<DbParameter>, string, IEnumerable<object>, string> GetInQuerySqlString { get; set; }
+
+        /// <summary>field IN (p0, p1, …), a parameter for each value.</summary>
+        public virtual string DefaultGetInQuerySqlString(TextCESqlCondition condition, List<DbParameter> parameters, string fieldString, IEnumerable<object> list)
+        {
+            var names = new List<string>();
+            foreach (var value in list)
+            {
+                var name = ":p" + parameters.Count;
+                parameters.Add(new InQueryParameter { ParameterName = name, Value = value });
+                names.Add(name);
+            }
+            return $"{fieldString} IN ({string.Join(",", names)})";
+        }
+
+        /// <summary>A plain parameter for the IN lists the host builds.</summary>
+        public class InQueryParameter : DbParameter
+        {
+            public override DbType DbType { get; set; }
+            public override ParameterDirection Direction { get; set; }
+            public override bool IsNullable { get; set; }
+            public override string ParameterName { get; set; }
+            public override int Size { get; set; }
+            public override string SourceColumn { get; set; }
+            public override bool SourceColumnNullMapping { get; set; }
+            public override object Value { get; set; }
+            public override void ResetDbType() { }
+        }
+
+        /// <summary>A value condition as SQL: the column compared with a parameter, through the wrapper's hooks.</summary>
+        private string ConditionSql(ISqlCondition condition, List<DbParameter> parameters)
+        {
+            var leaves = condition?.EnumChildrenConditions().OfType<SqlConditionBase>().ToList() ?? new List<SqlConditionBase>();
+            return string.Join(" AND ", leaves.Select(c =>
+            {
+                if (c.Value is IEnumerable<object> values && c is TextCESqlCondition inList)
+                    return (GetInQuerySqlString ?? DefaultGetInQuerySqlString)(inList, parameters, Quote(c.ColumnName), values);
+                if (c.Value == null) return Quote(c.ColumnName) + " IS NULL";
+                var name = ":p" + parameters.Count;
+                parameters.Add(new InQueryParameter { ParameterName = name, Value = c.Value });
+                return Quote(c.ColumnName) + " = " + name;
+            }));
+        }
+
+        public virtual string DefaultBuildSelectString(FgcSqlConditions sqlConditions)
+        {
+            var parameters = new List<DbParameter>();
+            var where = ConditionSql(sqlConditions.SqlCondition, parameters);
+            var selectStrings = new FgcSqlSelectStrings
+            {
+                OriginalSelectString = string.Join(",", sqlConditions.BindingInfos.Select(b => Quote(b.ColumnName))) + " from " + Quote(sqlConditions.TableName),
+                WhereString = string.IsNullOrEmpty(where) ? "" : "where " + where,
+                TopString = BuildTopString?.Invoke(sqlConditions.TopCondition, sqlConditions.OffsetCondition, parameters),
+                OrderByString = BuildOrderByString(sqlConditions.OrderByCondition, parameters),
+                OffsetCondition = sqlConditions.OffsetCondition,
+            };
+            return (CombineSelectString ?? DefaultCombineSelectString)(selectStrings);
+        }
+
+        public virtual string DefaultBuildSelectRowCountString(FgcSqlConditions sqlConditions)
+        {
+            var where = ConditionSql(sqlConditions.SqlCondition, new List<DbParameter>());
+            return $"select count(*) from {Quote(sqlConditions.TableName)}" + (string.IsNullOrEmpty(where) ? "" : " where " + where);
+        }
 
         private string Quote(string name) => QuoteIdentifierProvider?.QuoteIdentifier(name) ?? name;
 
@@ -370,10 +461,46 @@ namespace GrapeCity.Forguncy.DataBaseApi.Context
 
 namespace ForguncyDataAccess
 {
+    using GrapeCity.Forguncy.DataBaseApi;
     using GrapeCity.Forguncy.DataBaseApi.Context;
+
+    public class ColumnInfo
+    {
+        public ColumnInfo()
+        {
+        }
+
+        public ColumnInfo(string dataType, int? columnSize)
+        {
+            DataType = dataType;
+            ColumnSize = columnSize;
+        }
+
+        public int? ColumnSize { get; set; }
+        public string ColumnName { get; set; }
+        public string DataType { get; set; }
+        public Type Type { get; set; }
+    }
+
+    public class DBIndexColumn
+    {
+        public string ColumnName { get; set; }
+    }
 
     public abstract class SqlStringBuilderBase
     {
-        protected SqlStringBuilderBase(ISqlStringBuilderContext context) { }
+        private readonly ISqlStringBuilderContext _context;
+
+        protected SqlStringBuilderBase(ISqlStringBuilderContext context) { _context = context; }
+
+        public virtual string BuildSelectString(FgcSqlConditions sqlConditions) => _context.DefaultBuildSelectString(sqlConditions);
+
+        public virtual string BuildSelectRowCountString(FgcSqlConditions sqlConditions) => _context.DefaultBuildSelectRowCountString(sqlConditions);
     }
+}
+
+namespace GrapeCity.Forguncy.DataBaseApi.CustomTranslate
+{
+    // The host's custom translation namespace, opened by the translators' using lines.
+    internal static class NamespaceAnchor { }
 }

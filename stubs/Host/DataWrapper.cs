@@ -9,6 +9,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using ForguncyDataAccess;
 using GrapeCity.Forguncy.DataBaseApi.Context;
 using GrapeCity.Forguncy.Log;
 
@@ -76,8 +77,13 @@ namespace GrapeCity.Forguncy.DataBaseApi
 
         // ---- plain ADO.NET work ----
 
+        /// <summary>The SQL and parameters as the driver takes them; plain drivers take them as they are.</summary>
+        protected virtual (string sqlString, IEnumerable<DbParameter> parameters) ConvertSqlStringAndParameters(string commandText, IEnumerable<DbParameter> parameters) =>
+            (commandText, parameters);
+
         protected void BuildCommand(DbCommand command, string sql, IEnumerable<DbParameter> parameters)
         {
+            (sql, parameters) = ConvertSqlStringAndParameters(sql, parameters);
             command.CommandText = sql;
             command.Parameters.Clear();
             if (parameters != null)
@@ -116,6 +122,33 @@ namespace GrapeCity.Forguncy.DataBaseApi
                 SqlErrorHandler(e);
                 throw;
             }
+        }
+
+        protected virtual void ExecuteNonQueryCommand(string sql) => ExecuteNonQueryCommand(sql, null);
+
+        /// <summary>The prefix of the parameter names in this database's SQL, e.g. @p.</summary>
+        protected string ParameterNamePrefix => (GetDBUtilities() as DBUtilities)?.DbParameterNamePrefix ?? "@p";
+
+        public bool IsColumnExist(string tableSchema, string tableName, string columnName) =>
+            GetDataTableSchema(tableName, tableSchema).Columns.Contains(columnName);
+
+        /// <summary>The data table with the columns' settings (types, keys, lengths) of the schema table.</summary>
+        protected DataTable AddDataTableSchema(DataTable dataTable, DataTable schemaTable)
+        {
+            var result = schemaTable.Clone();
+            result.TableName = dataTable.TableName;
+            foreach (DataRow row in dataTable.Rows) result.ImportRow(row);
+            return result;
+        }
+
+        public virtual async Task<DataTable> FillTableAsync(string commandText, IEnumerable<DbParameter> parameters)
+        {
+            var table = new DataTable();
+            using var command = CreateCommand();
+            BuildCommand(command, commandText, parameters);
+            using var reader = await command.ForguncyExecuteReaderAsync(Logs);
+            table.Load(reader);
+            return table;
         }
 
         /// <summary>Runs custom SQL: a query gives its rows as a table, anything else the affected count.</summary>
@@ -316,6 +349,26 @@ namespace GrapeCity.Forguncy.DataBaseApi
             GetRelationTable().Select(r => new global::Forguncy.DBFkInfo { FKTable = r.FKTable, FKColumn = r.FKColumn, PKTable = r.PKTable, PKColumn = r.PKColumn, ConstraintName = r.ConstraintName }).ToList();
 
         public virtual DataTable GetSqlDataTypes(string tableName, string tableSchema) => null;
+
+        /// <summary>The SQL that reads a column's database type, by table, column and schema parameters.</summary>
+        protected virtual string GetSqlDataTypeSql(DbParameter tableNameParameter, DbParameter columnNameParameter, DbParameter tableSchemaParameter) => null;
+
+        /// <summary>The rows that match the query, with the given columns.</summary>
+        public virtual DataTable GetDataTable(string tableName, string tableSchema, Dictionary<string, object> queryInfos, List<string> columns = null)
+        {
+            var parameters = CreateParameterCollection();
+            return FillData(GetSelectCommand(tableName, tableSchema, queryInfos, parameters, null, columns), new DataTable(tableName), parameters);
+        }
+
+        public virtual void TruncateTable(string tableName, string tableSchema) =>
+            ExecuteNonQueryCommand($"DELETE FROM {GetTableNameString(tableName, tableSchema)}", null);
+
+        /// <summary>Creates the table and puts its rows in.</summary>
+        public virtual void AddTable(string tableSchema, DataTable dataTable, FgcCreateTableOptions option = null, Action<int> reportProgress = null)
+        {
+            CreateTable(tableSchema, dataTable, option);
+            InsertRowsAsync(dataTable.Rows.Cast<DataRow>().ToList(), tableSchema, reportProgress).GetAwaiter().GetResult();
+        }
 
         public virtual void RemoveTableIndexes(string tableSchema, IEnumerable<string> indexes) { }
 
@@ -519,6 +572,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
             return command.ExecuteNonQueryAsync();
         }
 
+        public static object ForguncyExecuteScalar(this DbCommand command, List<DatabaseHandleResult> logs)
+        {
+            Log(command, logs);
+            return command.ExecuteScalar();
+        }
+
         public static Task<object> ForguncyExecuteScalarAsync(this DbCommand command, List<DatabaseHandleResult> logs)
         {
             Log(command, logs);
@@ -554,12 +613,12 @@ namespace GrapeCity.Forguncy.DataBaseApi
             names.Contains(name, StringComparer.OrdinalIgnoreCase);
 
         /// <summary>A copy of the table whose text columns without a length get the limit.</summary>
-        public static DataTable GetAutoFitColumnTable(this DataTable dataTable, int limit)
+        public static DataTable GetAutoFitColumnTable(this DataTable dataTable, int adjustStringColumnToLongText)
         {
             var copy = dataTable.Clone();
             foreach (DataColumn column in copy.Columns)
             {
-                if (column.DataType == typeof(string) && column.MaxLength <= 0) column.MaxLength = limit;
+                if (column.DataType == typeof(string) && column.MaxLength <= 0) column.MaxLength = adjustStringColumnToLongText;
             }
             return copy;
         }
@@ -580,7 +639,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
     }
 
     /// <summary>The host's column metadata, kept in the column's extended properties.</summary>
-    public static class DataColumnExtensions
+    public static class DataColumnExtension
     {
         public static string GetColumnDBType(this DataColumn column) => column.ExtendedProperties["ColumnDBType"] as string;
 
@@ -629,6 +688,8 @@ namespace GrapeCity.Forguncy.Log
             Console.Error.WriteLine($"Error: {source} {message} {exception.Message}");
 
         public static void Warning(string message) => Console.Error.WriteLine("Warning: " + message);
+
+        public static void Trace(string message) { }
     }
 }
 
@@ -658,6 +719,9 @@ namespace ForguncyCoreUtilities
         public static bool IsInteger(this Type type) => Integers.Contains(type);
         public static bool IsDecimal(this Type type) => Decimals.Contains(type);
         public static bool IsNumber(this Type type) => type.IsInteger() || type.IsDecimal();
+        public static bool IsDateTime(this Type type) => type == typeof(DateTime) || type == typeof(DateTimeOffset);
+        public static bool IsTimeSpan(this Type type) => type == typeof(TimeSpan);
+        public static bool IsBool(this Type type) => type == typeof(bool);
     }
 }
 

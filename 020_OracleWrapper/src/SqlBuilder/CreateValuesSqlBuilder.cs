@@ -13,7 +13,8 @@ namespace OracleWrapper.SqlBuilder
     {
         VALUES,
         SELECT,
-        DEFAULT
+        DEFAULT,
+        WITH_PARAMERTERS
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.Linq;
 using GrapeCity.Forguncy.DataBaseApi;
 using GrapeCity.Forguncy.DataBaseApi.Context;
+using ForguncyDataAccess;
 using Xunit;
 using Synapse = AzureSynapseDedicatedWrapper;
 
