@@ -747,7 +747,7 @@ namespace HanaDbWrapper
 			switch (type)
 			{
 			// An empty new value drops the column default, and any other value sets it.
-			case ColumnUpdateType.Defaul:
+			case ColumnUpdateType.Default:
 				if (newValue.IsEmpty())
 				{
 					text = AlterTableColumnSqlBuilder.GetDropColumnDefaultSql(tableSchema, tableName, columnName, dataColumn);
@@ -963,11 +963,11 @@ namespace HanaDbWrapper
 			int progress = 0;
 			foreach (Dictionary<string, object> rowValue in rowValues)
 			{
-				// Progress is reported before the 1st, 1001st, 2001st and later rows, counting
-				// from zero, and only when a callback was given.
+				// Progress is reported, as a whole percentage of the rows done, before the 1st,
+				// 1001st, 2001st and later rows, counting from zero, and only when a callback was given.
 				if (progress % 1000 == 0 && reportProgress != null)
 				{
-					reportProgress(progress / rowValues.Count);
+					reportProgress(progress * 100 / rowValues.Count);
 				}
 				await InsertRowInternalAsync(tableSchema, tableName, rowValue, typeDic, removeAlwaysIdentity: false);
 				progress++;
@@ -1109,7 +1109,7 @@ namespace HanaDbWrapper
 				text += " WHERE SCHEMA_NAME = :p0";
 				// This parameter name has no colon, unlike the ":p0" used in the SQL text and the
 				// other queries in this class.
-				parameters.Add(new HanaParameter("p0", tableSchema));
+				parameters.Add(new HanaParameter(":p0", tableSchema));
 			}
 			// The LEFT JOIN keeps procedures that have no parameters. Their single row has an
 			// empty ParName, so the procedure is listed with no parameters.
@@ -1176,11 +1176,11 @@ namespace HanaDbWrapper
 			List<HanaParameter> list = new List<HanaParameter>();
 			if (!string.IsNullOrEmpty(tableSchema))
 			{
-				list.Add(new HanaParameter("p0", tableSchema));
+				list.Add(new HanaParameter(":p0", tableSchema));
 			}
 			if (!string.IsNullOrEmpty(tableName))
 			{
-				list.Add(new HanaParameter("p1", tableName));
+				list.Add(new HanaParameter(":p1", tableName));
 			}
 			DataTable dataTable = FillData(sql, null, list);
 			// Callers enumerate the result without a null check.
@@ -1446,7 +1446,7 @@ namespace HanaDbWrapper
 			}
 			// The migration statements run only after the scratch view was created without an
 			// exception, so they only ever see a body that HANA has already accepted once.
-			string[] migrateViewSql = ViewSqlBuilder.GetMigrateViewSql(tableSchema, oldViewName, newViewName, newSqlBody);
+			string[] migrateViewSql = ViewSqlBuilder.GetMigrateViewSql(tableSchema, oldViewName, newViewName, newSqlBody).ToArray();
 			foreach (string sql in migrateViewSql)
 			{
 				ExecuteNonQueryCommand(sql);
@@ -1457,7 +1457,7 @@ namespace HanaDbWrapper
 		{
 			tableSchema = EnsureTableSchema(tableSchema);
 			List<DbParameter> list = new List<DbParameter>();
-			string sql = "SELECT DEFINITION FROM VIEWS WHERE VIEW_NAME = :p0 AND SCHEMA_NAME = :P1";
+			string sql = "SELECT DEFINITION FROM VIEWS WHERE VIEW_NAME = :p0 AND SCHEMA_NAME = :p1";
 			list.Add(new HanaParameter(":p0", viewName));
 			list.Add(new HanaParameter(":p1", tableSchema));
 			// The view must exist. An empty result makes Rows[0] throw.

@@ -81,7 +81,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         protected virtual (string sqlString, IEnumerable<DbParameter> parameters) ConvertSqlStringAndParameters(string commandText, IEnumerable<DbParameter> parameters) =>
             (commandText, parameters);
 
-        protected void BuildCommand(DbCommand command, string sql, IEnumerable<DbParameter> parameters)
+        protected virtual void BuildCommand(DbCommand command, string sql, IEnumerable<DbParameter> parameters)
         {
             (sql, parameters) = ConvertSqlStringAndParameters(sql, parameters);
             command.CommandText = sql;
@@ -129,7 +129,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         /// <summary>The prefix of the parameter names in this database's SQL, e.g. @p.</summary>
         protected string ParameterNamePrefix => (GetDBUtilities() as DBUtilities)?.DbParameterNamePrefix ?? "@p";
 
-        public bool IsColumnExist(string tableSchema, string tableName, string columnName) =>
+        public virtual bool IsColumnExist(string tableSchema, string tableName, string columnName) =>
             GetDataTableSchema(tableName, tableSchema).Columns.Contains(columnName);
 
         /// <summary>The data table with the columns' settings (types, keys, lengths) of the schema table.</summary>
@@ -152,7 +152,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         }
 
         /// <summary>Runs custom SQL: a query gives its rows as a table, anything else the affected count.</summary>
-        protected async Task<object> DoSqlExecutionAsync(string sql, DbParameter[] parameters, int secondTimeout)
+        protected virtual async Task<object> DoSqlExecutionAsync(string sql, DbParameter[] parameters, int secondTimeout)
         {
             try
             {
@@ -275,6 +275,10 @@ namespace GrapeCity.Forguncy.DataBaseApi
             return result;
         }
 
+        /// <summary>Each column's database type, by column name.</summary>
+        protected Dictionary<string, string> GetColumnTypeDefineDic(string tableName, string tableSchema) =>
+            GetTableDataTypeInfo(tableName, tableSchema).ToDictionary(c => c.Key, c => c.Value.DataType);
+
         public ColumnInfo GetColumnInfoFromDb(string tableSchema, string tableName, string columnName)
         {
             GetTableDataTypeInfo(tableName, tableSchema).TryGetValue(columnName, out var info);
@@ -282,7 +286,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         }
 
         /// <summary>Reads back the row just inserted, by its auto-increment column, else its values.</summary>
-        protected Dictionary<string, object> ReturningValues(string tableSchema, string tableName, List<string> queryColumns)
+        protected Dictionary<string, object> ReturningValues(string tableSchema, string tableName, List<DataColumn> queryColumns)
         {
             var schema = GetDataTableSchema(tableName, tableSchema);
             var key = schema.Columns.Cast<DataColumn>().FirstOrDefault(c => c.AutoIncrement);
@@ -290,7 +294,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
                 ? new Dictionary<string, object> { [key.ColumnName] = LastInsertId }
                 : LastInsertValues;
             var parameters = new List<DbParameter>();
-            var sql = GetSelectCommand(tableName, tableSchema, query, parameters, 1, queryColumns);
+            var sql = GetSelectCommand(tableName, tableSchema, query, parameters, 1, queryColumns?.Select(c => c.ColumnName).ToList());
             var table = FillData(sql, null, parameters);
             return table.Rows.Count == 0 ? null : table.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => table.Rows[0][c]);
         }
@@ -464,7 +468,7 @@ namespace GrapeCity.Forguncy.DataBaseApi
         {
             var values = (GetDBUtilities() as DBUtilities)?.GetRowValue(row, row.Table) ?? new Dictionary<string, object>();
             await InsertRowAsync(tableSchema, row.Table.TableName, values, null);
-            return getJustInsertedRow ? ReturningValues(tableSchema, row.Table.TableName, queryColumnsList) : null;
+            return getJustInsertedRow ? ReturningValues(tableSchema, row.Table.TableName, queryColumnsList?.Select(c => row.Table.Columns[c]).Where(c => c != null).ToList()) : null;
         }
 
         /// <summary>Inserts the rows in one go; gives null when all went in, else the error message.</summary>
@@ -550,8 +554,8 @@ namespace GrapeCity.Forguncy.DataBaseApi
         public static string GetCachedUserRowVersionColumnName(string tableName, string tableSchema, string connectionString, string databaseWrapperType) => null;
 
         /// <summary>The columns to read back after a change: all the table's columns.</summary>
-        public static List<string> GetQueryColumns(DataTable table, string tableSchema, string connectionString, string databaseWrapperType) =>
-            table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+        public static List<DataColumn> GetQueryColumns(DataTable table, string tableSchema, string connectionString, string databaseWrapperType) =>
+            table.Columns.Cast<DataColumn>().ToList();
     }
 
     /// <summary>The host's ADO.NET calls: the plain call, with its SQL added to the wrapper's log.</summary>
