@@ -85,9 +85,8 @@ namespace TiberoDbWrapperDesigner
                     return false;
                 }
 
-                // Unlike the server and schema checks, there is no ContainsKey test here, so a
-                // missing user name relies on the indexer's behaviour for an absent key.
-                if (!(ConnectionStringBuilder[Username] is string) ||
+                if (!ConnectionStringBuilder.ContainsKey(Username) ||
+                    !(ConnectionStringBuilder[Username] is string) ||
                     (ConnectionStringBuilder[Username] as string).Length == 0)
                 {
                     return false;
