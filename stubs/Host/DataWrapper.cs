@@ -701,10 +701,12 @@ namespace ForguncyCoreUtilities
 {
     public static class SuperConverter
     {
-        /// <summary>Converts a value to the type; null and DBNull stay null.</summary>
+        /// <summary>Converts a value to the type; null and DBNull stay null, and so does a blank text
+        /// for any type but string.</summary>
         public static object Convert(object value, Type type)
         {
             if (value == null || value == DBNull.Value || type == null) return null;
+            if (value is string blank && string.IsNullOrWhiteSpace(blank) && type != typeof(string)) return null;
             type = Nullable.GetUnderlyingType(type) ?? type;
             if (type.IsInstanceOfType(value)) return value;
             if (type == typeof(TimeSpan)) return TimeSpan.Parse(value.ToString());
