@@ -11,6 +11,9 @@
 // call creates the object with the JSON array of constructor arguments, sets the contexts the host
 // sets on a database wrapper, calls the method with the JSON array of arguments and prints what it
 // gives. A table argument is {"TableName": …, "Columns": {"Name": "System.String", …}, "Rows": […]}.
+// The constructor arguments may be a JSON object instead: its "$args" array (none when absent) is
+// handed to the constructor, its other keys are set as properties, and the object is printed after
+// the result. An argument may name its class by "$type" too (a builder context, an upgrade context).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -38,9 +41,15 @@ public static class Program
         var type = Assembly.Load(args[1]).GetType(args[2], true);
         if (args[0] == "call")
         {
-            var ctorArguments = JArray.Parse(File.ReadAllText(args[3]));
+            var ctorJson = JToken.Parse(File.ReadAllText(args[3]));
+            var ctorArguments = ctorJson as JArray ?? (JArray)ctorJson["$args"] ?? new JArray();
             var target = Activator.CreateInstance(type, type.GetConstructors().Where(c => Fits(c, ctorArguments.Count)).Select(c => Convert(ctorArguments, c)).First(v => v != null));
             SetHostContexts(target);
+            if (ctorJson is JObject properties)
+            {
+                properties.Remove("$args");
+                SetProperties(target, properties);
+            }
             var arguments = JArray.Parse(File.ReadAllText(args[5]));
             var (method, values) = type.GetMethods().Where(m => m.Name == args[4] && Fits(m, arguments.Count))
                 .Select(m => (m, Convert(arguments, m))).First(c => c.Item2 != null);
@@ -50,7 +59,8 @@ public static class Program
                 await task;
                 value = method.ReturnType.IsGenericType ? task.GetType().GetProperty("Result").GetValue(task) : null;
             }
-            Console.WriteLine(JsonConvert.SerializeObject(value, Formatting.Indented));
+            Console.WriteLine(JsonConvert.SerializeObject(value, Formatting.Indented, Printed));
+            if (ctorJson is JObject) Console.WriteLine(JsonConvert.SerializeObject(target, Formatting.Indented, Printed));
             return 0;
         }
         var json = JObject.Parse(File.ReadAllText(args[3]));
@@ -110,7 +120,7 @@ public static class Program
                 : arguments[i].Type == JTokenType.Null ? null
                 : parameter.ParameterType == typeof(DataTable) ? ToDataTable((JObject)arguments[i])
                 : parameter.ParameterType == typeof(DataColumn) ? new DataColumn((string)arguments[i]["ColumnName"], Type.GetType((string)arguments[i]["DataType"]))
-                : arguments[i].ToObject(parameter.ParameterType)).ToArray();
+                : arguments[i].ToObject(parameter.ParameterType, Typed)).ToArray();
         }
         catch (Exception e) when (e is JsonException || e is InvalidCastException || e is ArgumentException)
         {
@@ -138,8 +148,38 @@ public static class Program
     {
         foreach (var item in json)
         {
-            var property = target.GetType().GetProperty(item.Key) ?? throw new ArgumentException("No property " + item.Key);
-            property.SetValue(target, item.Value.ToObject(property.PropertyType, JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto })));
+            PropertyInfo property = null;
+            for (var type = target.GetType(); property == null && type != null; type = type.BaseType)
+            {
+                property = type.GetProperty(item.Key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+            }
+            if (property == null) throw new ArgumentException("No property " + item.Key);
+            property.SetValue(target, item.Value.ToObject(property.PropertyType, Typed));
+        }
+    }
+
+    /// <summary>Reads JSON where "$type" names the class of a value.</summary>
+    private static readonly JsonSerializer Typed = JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, ContractResolver = new DesignerResolver() });
+
+    /// <summary>Prints what a designer's objects hold, each object once.</summary>
+    private static readonly JsonSerializerSettings Printed = new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, ContractResolver = new DesignerResolver(), Converters = { new Newtonsoft.Json.Converters.StringEnumConverter() } };
+
+    /// <summary>Takes a designer class whose methods name WPF types, which cannot load here, by its
+    /// properties alone.</summary>
+    private class DesignerResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+    {
+        protected override Newtonsoft.Json.Serialization.JsonObjectContract CreateObjectContract(Type objectType)
+        {
+            try
+            {
+                return base.CreateObjectContract(objectType);
+            }
+            catch (FileNotFoundException)
+            {
+                var contract = new Newtonsoft.Json.Serialization.JsonObjectContract(objectType) { DefaultCreator = () => Activator.CreateInstance(objectType) };
+                foreach (var property in CreateProperties(objectType, MemberSerialization.OptOut)) contract.Properties.AddProperty(property);
+                return contract;
+            }
         }
     }
 }

@@ -285,6 +285,22 @@ namespace GrapeCity.Forguncy.Plugin
         GenerateCellInfo GetGenerateCellInfo();
     }
 
+    /// <summary>The formula value the designer hands a command for a cell: its text such as A1, the page
+    /// it stands on and the cell's place.</summary>
+    public class FormulaReferObject : IFormulaReferObject
+    {
+        public string Text { get; set; }
+        public string PageName { get; set; } = "Page1";
+        /// <summary>Whether it is a plain formula (a cell reference) rather than another formula value.</summary>
+        public bool Normal { get; set; } = true;
+        public int Row { get; set; }
+        public int Column { get; set; }
+        public string SerializeProperty => "=" + Text;
+        public bool IsNormalFormula() => Normal;
+        public GenerateCellInfo GetGenerateCellInfo() => new GenerateCellInfo { PageName = PageName, RowIndex = Row, ColumnIndex = Column };
+        public override string ToString() => Text;
+    }
+
     public interface IBindingInfo
     {
         string GetLastTableName();

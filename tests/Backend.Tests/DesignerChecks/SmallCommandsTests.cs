@@ -16,9 +16,9 @@ namespace Backend.Tests
             context.Cells["B1"] = new CellInfo { ListViewInfo = new ListViewInfo { ListViewName = "lv" } };
             var designer = new ImageViewerCommand.ImageViewerCommandDesigner();
 
-            designer.Command = new ImageViewerCommand.ImageViewerCommand { TargetCell = new FakeFormula { Text = "A1" } };
+            designer.Command = new ImageViewerCommand.ImageViewerCommand { TargetCell = new FormulaReferObject { Text = "A1" } };
             Assert.Empty(designer.CheckCommandErrors(context));
-            designer.Command.TargetCell = new FakeFormula { Text = "B1" };
+            designer.Command.TargetCell = new FormulaReferObject { Text = "B1" };
             Assert.Equal(ForguncyErrorType.Error, designer.CheckCommandErrors(context).Single().ErrorType);
             designer.Command.TargetCell = null;
             Assert.Empty(designer.CheckCommandErrors(context));
@@ -38,12 +38,12 @@ namespace Backend.Tests
         [Fact]
         public void SetCellLocationReportsReferencesCellsAndSearchValues()
         {
-            var source = new FakeFormula { Text = "A1", Normal = false };
-            var location = new FakeFormula { Text = "B2" };
+            var source = new FormulaReferObject { Text = "A1", Normal = false, Row = 4 };
+            var location = new FormulaReferObject { Text = "B2" };
             var command = new SetCellLocationCommand.SetCellLocationCommand { SourceCell = source, CellLocation = location };
 
             Assert.Same(location, command.GetFormulaReferObjects(new LocationIndicator()).Single().Object);
-            Assert.Equal("A1", command.GetForceGenerateCells().Single().PageName);
+            Assert.Equal(4, command.GetForceGenerateCells().Single().RowIndex);
             var found = command.EnumSearchableProperty(new LocationIndicator()).Select(i => i.Location + "=" + i.Value);
             Assert.Equal(new[] { "Source cell=A1", "Location=B2" }, found);
         }

@@ -2,19 +2,6 @@ using GrapeCity.Forguncy.Plugin;
 
 namespace Backend.Tests
 {
-    // A formula reference to one cell, as the designer would hand it to a command.
-    public class FakeFormula : IFormulaReferObject
-    {
-        public string Text;
-        public bool Normal = true;
-        public int Row, Column;
-        public string PageName { get; set; } = "Page1";
-        public string SerializeProperty => "=" + Text;
-        public bool IsNormalFormula() => Normal;
-        public GenerateCellInfo GetGenerateCellInfo() => new GenerateCellInfo { PageName = Text, RowIndex = Row, ColumnIndex = Column };
-        public override string ToString() => Text;
-    }
-
     public static class Designers
     {
         // The designer a command names in its [Designer] attribute, as the host creates it.

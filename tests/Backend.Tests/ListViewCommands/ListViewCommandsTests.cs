@@ -31,13 +31,13 @@ namespace Backend.Tests
         [Fact]
         public void CsvCheckerReportsSettingsThenColumns()
         {
-            var good = Csv(new ListViewColumnInfo { ListViewColumnCell = "Id", CSVColumnIndex = 1 }, new ListViewColumnInfo { ListViewColumnCell = new FakeFormula { Text = "B4", Row = 3, Column = 2 }, CSVColumnIndex = 2 });
+            var good = Csv(new ListViewColumnInfo { ListViewColumnCell = "Id", CSVColumnIndex = 1 }, new ListViewColumnInfo { ListViewColumnCell = new FormulaReferObject { Text = "B4", Row = 3, Column = 2 }, CSVColumnIndex = 2 });
             Assert.Empty(Designers.For<ICommandChecker>(good, _context).CheckCommandErrors(_context));
 
             var duplicate = Csv(new ListViewColumnInfo { ListViewColumnCell = "Id", CSVColumnIndex = 1 }, new ListViewColumnInfo { ListViewColumnCell = "Name", CSVColumnIndex = 1 });
             Assert.Equal(ForguncyErrorType.DataSource, Designers.For<ICommandChecker>(duplicate, _context).CheckCommandErrors(_context).Single().ErrorType);
 
-            var unknown = Csv(new ListViewColumnInfo { ListViewColumnCell = "Price", CSVColumnIndex = 1 }, new ListViewColumnInfo { ListViewColumnCell = new FakeFormula { Text = "Z9", Row = 8, Column = 25 }, CSVColumnIndex = 2 });
+            var unknown = Csv(new ListViewColumnInfo { ListViewColumnCell = "Price", CSVColumnIndex = 1 }, new ListViewColumnInfo { ListViewColumnCell = new FormulaReferObject { Text = "Z9", Row = 8, Column = 25 }, CSVColumnIndex = 2 });
             Assert.Equal(2, Designers.For<ICommandChecker>(unknown, _context).CheckCommandErrors(_context).Count(e => e.ErrorType == ForguncyErrorType.Content));
         }
 
@@ -83,11 +83,11 @@ namespace Backend.Tests
             var command = new ImportJsonDataToListviewCommand
             {
                 Listview = "orders",
-                ListviewColumnInfos = new List<ListviewColumnInfo> { new ListviewColumnInfo { ListViewColumnCell = "id" }, new ListviewColumnInfo { ListViewColumnCell = new FakeFormula { Text = "B4", Row = 3, Column = 2 } } }
+                ListviewColumnInfos = new List<ListviewColumnInfo> { new ListviewColumnInfo { ListViewColumnCell = "id" }, new ListviewColumnInfo { ListViewColumnCell = new FormulaReferObject { Text = "B4", Row = 3, Column = 2 } } }
             };
             Assert.Empty(Designers.For<ICommandChecker>(command, _context).CheckCommandErrors(_context));
             command.ListviewColumnInfos.Add(new ListviewColumnInfo { ListViewColumnCell = "Price" });
-            command.ListviewColumnInfos.Add(new ListviewColumnInfo { ListViewColumnCell = new FakeFormula { Text = "A1" } });
+            command.ListviewColumnInfos.Add(new ListviewColumnInfo { ListViewColumnCell = new FormulaReferObject { Text = "A1" } });
             Assert.Equal(2, Designers.For<ICommandChecker>(command, _context).CheckCommandErrors(_context).Count());
 
             command.RenameListviewColumnName("orders", "Price", "Cost");
@@ -108,7 +108,7 @@ namespace Backend.Tests
         PassListviewDataCommand.PassListviewDataCommand Pass(object source, params (object Source, object Target)[] items) => new PassListviewDataCommand.PassListviewDataCommand
         {
             Source = source,
-            Target = new FakeFormula { Text = "T1" },
+            Target = new FormulaReferObject { Text = "T1" },
             PassValueItems = items.Select(i => new PassValueItem { SourceCell = i.Source, TargetCell = i.Target }).ToList()
         };
 
@@ -121,10 +121,10 @@ namespace Backend.Tests
             _context.Cells["S1"] = new CellInfo { ListViewInfo = _orders };
             _context.Cells["T1"] = new CellInfo { ListViewInfo = target };
 
-            var good = Pass(new FakeFormula { Text = "S1" }, ("Id", "OrderId"));
+            var good = Pass(new FormulaReferObject { Text = "S1" }, ("Id", "OrderId"));
             Assert.Empty(Designers.For<ICommandChecker>(good, _context).CheckCommandErrors(_context));
 
-            var bad = Pass(new FakeFormula { Text = "S1" }, ("Price", "OrderId"), ("", 5));
+            var bad = Pass(new FormulaReferObject { Text = "S1" }, ("Price", "OrderId"), ("", 5));
             var errors = Designers.For<ICommandChecker>(bad, _context).CheckCommandErrors(_context).Select(e => e.Message).ToList();
             var resources = new System.Resources.ResourceManager("PassListviewDataCommand.Properties.Resources", typeof(PassValueItem).Assembly);
             Assert.Equal(3, errors.Count);
@@ -132,7 +132,7 @@ namespace Backend.Tests
             Assert.Contains(resources.GetString("Command_Error_SourceColumn_NameEmpty"), errors);
             Assert.Contains(resources.GetString("Command_Error_TargetColumn_NameInvalid"), errors);
 
-            var elsewhere = Pass(new FakeFormula { Text = "S1", PageName = "Other" }, ("Id", "OrderId"));
+            var elsewhere = Pass(new FormulaReferObject { Text = "S1", PageName = "Other" }, ("Id", "OrderId"));
             var messages = Designers.For<ICommandChecker>(elsewhere, _context).CheckCommandErrors(_context).Select(e => e.Message);
             Assert.Equal(new[] { resources.GetString("Command_Error_SourceNotInCurrentPage"), resources.GetString("Command_Error_Source") }, messages);
         }
@@ -141,7 +141,7 @@ namespace Backend.Tests
         public void PassUpgradeRenameAndDiff()
         {
             _context.Cells["S1"] = new CellInfo { ListViewInfo = _orders };
-            var command = Pass(null, (new FakeFormula { Text = "S1" }, "OrderId"), ("Name", new FakeFormula { Text = "T1" }));
+            var command = Pass(null, (new FormulaReferObject { Text = "S1" }, "OrderId"), ("Name", new FormulaReferObject { Text = "T1" }));
             command.Target = null;
             command.Upgrade(null);
             Assert.Equal("S1", command.Source.ToString());
