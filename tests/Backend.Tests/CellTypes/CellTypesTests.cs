@@ -79,6 +79,8 @@ namespace Backend.Tests
             Assert.Contains(doc, p => p.Item2 as string == "Sales");
             Assert.Single(doc, p => p.Item2 as string == "key");
             Assert.False(cell.GetDesignerPropertyVisible("JSONDataSources"));
+            cell.DataSourceBinding = "Both";
+            Assert.Contains(cell.GetDocProperties(PageScope.All, ListViewScope.None, LanguageScope.All), p => p.Item2 as string == "Table and JSON data sources");
         }
 
         [Fact]
