@@ -135,7 +135,7 @@ namespace ImportExportCSV
                 });
             foreach (var invalidColumn in invalidColumns)
             {
-                yield return string.Format(Resources.ImportExportCSVCommandChecker_ColumnInvalid, invalidColumn.ListViewColumnCell.ToString());
+                yield return string.Format(Resources.ImportExportCSVCommandChecker_ColumnInvalid, invalidColumn.ListViewColumnCell?.ToString());
             }
         }
     }
