@@ -21,11 +21,11 @@ namespace MySql
             {
                 return "null";
             }
-            // The default is written with an ON UPDATE clause, so the column refreshes on each
-            // write as well as on insert.
+            // The current-timestamp default is written as is, so the column is set on insert
+            // only.
             if (MySqlDButilities.Instance.IsCurrentTimeStampDefaultValue(value.ToString()))
             {
-                return $"{value} ON UPDATE {value}";
+                return value.ToString();
             }
             if (value.GetType().IsNumber())
             {
