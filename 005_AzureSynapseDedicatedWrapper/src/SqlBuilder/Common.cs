@@ -103,15 +103,15 @@ namespace AzureSynapseDedicatedWrapper.SqlBuilder
                 case "bool":
                     return "bit";
                 case "byte[]":
-                    return "varbinary";
+                    return "varbinary(max)";
                 default:
                     return "nvarchar(" + DefaultMaxColumnLength + ")";
             }
 
             // A length above options.AutoFixLength (4000 from GetCreateTableSql) becomes
-            // nvarchar(max). Without options the length is used as is, e.g. 6000 gives
-            // nvarchar(6000).
-            if (options != null && column.MaxLength > options.AutoFixLength)
+            // nvarchar(max). Without options a length up to 4000 is used as is, and a
+            // longer one, e.g. 6000, also gives nvarchar(max).
+            if ((options != null && column.MaxLength > options.AutoFixLength) || column.MaxLength > 4000)
             {
                 return "nvarchar(max)";
             }
