@@ -71,7 +71,7 @@ namespace AzureSynapseDedicatedWrapper.SqlBuilder
                 // values.
                 if (parameterList.Count > 0)
                 {
-                    return "(" + string.Join(",", values) + ")";
+                    return "(" + string.Join(",", values.Select(v => Common.GetInsertFormatValue(v))) + ")";
                 }
             }
 
@@ -87,7 +87,7 @@ namespace AzureSynapseDedicatedWrapper.SqlBuilder
                 return string.Join("','", parameterList);
             }
 
-            return string.Join("','", values);
+            return string.Join("','", values.Select(v => v?.ToString()?.Replace("'", "''")));
         }
         /// <summary>
         /// Returns null for an empty dictionary, matching GetValueSqlWithQuote.
