@@ -76,8 +76,8 @@ namespace HanaDbWrapper
                 // The count check uses parameterList, which always has the same length as values.
                 if (parameterList.Count > 0)
                 {
-                    // Raw values are joined without formatting or quoting.
-                    return "(" + string.Join(",", values.Select(a => a.Value)) + ")";
+                    // Values are formatted as insert literals before joining.
+                    return "(" + string.Join(",", values.Select(a => HanaDbUtilities.Instance.GetInsertFormatValue(a.Value))) + ")";
                 }
             }
             return null;
@@ -93,7 +93,7 @@ namespace HanaDbWrapper
             }
             // Also reached when isParameterList is true but the map was empty, which gives an
             // empty string.
-            return string.Join("','", values.Select(a => a.Value));
+            return string.Join("','", values.Select(a => Convert.ToString(a.Value).Replace("'", "''")));
         }
 
         public string GetColumnSqlWithQuote()
