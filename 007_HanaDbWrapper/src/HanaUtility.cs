@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using GrapeCity.Forguncy.DataBaseApi;
 using GrapeCity.Forguncy.DataBaseApi.Context;
@@ -285,7 +286,7 @@ namespace HanaDbWrapper
                 case FgcLogicalNode fgcLogicalNode:
                     return fgcLogicalNode.Value.ToString();
                 case FgcNumberNode fgcNumberNode:
-                    return fgcNumberNode.Value.ToString();
+                    return Convert.ToString(fgcNumberNode.Value, CultureInfo.InvariantCulture);
                 case FgcErrorNode fgcErrorNode:
                     return fgcErrorNode.Value.ToString();
                 default:
