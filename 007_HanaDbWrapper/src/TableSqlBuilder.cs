@@ -110,7 +110,7 @@ namespace HanaDbWrapper
                 dataTable.PrimaryKey = new[] { autoIDColumn };
             }
 
-            if (options.AutoCreateUpdateHelpColumn)
+            if (options.AutoCreateUpdateHelpColumn && !existedColumnName.Contains(_updateHelpColumnName))
             {
                 var updateHelpColumn = new DataColumn()
                 {
@@ -122,7 +122,7 @@ namespace HanaDbWrapper
                 };
 
                 // FGC_UpdateHelp is appended last as a nullable string of at most 40 characters;
-                // existing columns are not checked for this name.
+                // it is only added when no existing column already has this name.
                 dataTable.Columns.Add(updateHelpColumn);
             }
 
