@@ -31,8 +31,8 @@ namespace JsonUtilityCommand
 
         public async Task<ExecuteResult> ExecuteAsync(IServerCommandExecuteContext dataContext)
         {
-            // A null formula result leaves jsonString null, which is passed on unchanged to the
-            // deserializer.
+            // A null formula result leaves jsonString null, which is stored as null without
+            // calling the deserializer.
             var jsonString = (await dataContext.EvaluateFormulaAsync(JsonString))?.ToString();
 
             // With no target variable the JSON is never parsed, so malformed text raises no error
@@ -40,7 +40,7 @@ namespace JsonUtilityCommand
             if (!string.IsNullOrEmpty(ToParameter))
             {
                 // Objects and arrays are stored as JToken values rather than typed objects.
-                dataContext.Parameters[ToParameter] = JsonConvert.DeserializeObject(jsonString);
+                dataContext.Parameters[ToParameter] = jsonString == null ? null : JsonConvert.DeserializeObject(jsonString);
             }
 
             return new ExecuteResult();

@@ -27,6 +27,9 @@ namespace Backend.Tests
 
             await new JsonDeserializeCommand { JsonString = "not json", ToParameter = "" }.ExecuteAsync(context);
             Assert.Single(context.Parameters);
+
+            await new JsonDeserializeCommand { JsonString = null, ToParameter = "Out" }.ExecuteAsync(context);
+            Assert.Null(context.Parameters["Out"]);
         }
 
         [Theory]
