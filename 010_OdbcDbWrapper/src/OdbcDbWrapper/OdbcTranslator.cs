@@ -244,10 +244,9 @@ namespace OdbcDbWrapper
         protected string GetDataColumnStr(string columnName)
         {
             var result = _sqlTranslator.TableAlias;
-            // Without a table alias the column name is returned unquoted; only the alias form
-            // quotes it.
+            // The column name is quoted, with or without a table alias.
             return string.IsNullOrEmpty(result)
-                ? string.Format("{0}", columnName)
+                ? string.Format("{0}", _odbcQuoteIdentifier.QuoteIdentifier(columnName))
                 : string.Format("{0}.{1}", _sqlTranslator.TableAlias, _odbcQuoteIdentifier.QuoteIdentifier(columnName));
         }
 
