@@ -216,12 +216,14 @@ namespace PostgreSql
                     return NpgsqlDbType.Inet;
                 case "int2":
                 case "int4":
-                case "int8":
                 case "serial2":
                 case "serial4":
-                case "serial8":
                 case "integer":
                     return NpgsqlDbType.Integer;
+                case "int8":
+                case "serial8":
+                case "bigint":
+                    return NpgsqlDbType.Bigint;
                 case "interval":
                     return NpgsqlDbType.Interval;
                 case "json":
@@ -305,10 +307,11 @@ namespace PostgreSql
                 case "int4":
                     return SuperConverter.Convert(par.Value, typeof(int));
                 case "int8":
+                case "serial8":
+                case "bigint":
                     return SuperConverter.Convert(par.Value, typeof(long));
                 case "serial2":
                 case "serial4":
-                case "serial8":
                 case "integer":
                     return SuperConverter.Convert(par.Value, typeof(int));
                 case "line":

@@ -94,6 +94,11 @@ namespace Backend.Tests
             Assert.Contains(wrapper.GetStoredProcedureInfos(), p => p.Name == "pp_add");
             await wrapper.ExecuteStoredProcedureAsync("", "pp_add", new List<FgcStoredProcedureParameter> { new() { Name = "n", Value = "Ann", DataType = "text" }, new() { Name = "a", Value = 7, DataType = "integer" } });
             Assert.Equal("Ann", wrapper.GetAllData("", "pt_proc").Rows[0]["Name"]);
+
+            wrapper.ExecuteNonQueryCommand("CREATE OR REPLACE PROCEDURE pp_big(IN a INT8) LANGUAGE SQL AS $$ INSERT INTO \"pt_proc\" (\"Name\", \"Age\") VALUES ('Big', a) $$");
+            var listed = wrapper.GetStoredProcedureInfos().Single(p => p.Name == "pp_big").Parameters.Single();
+            await wrapper.ExecuteStoredProcedureAsync("", "pp_big", new List<FgcStoredProcedureParameter> { new() { Name = "a", Value = 5000000000L, DataType = listed.DataType } });
+            Assert.Contains(wrapper.GetAllData("", "pt_proc").Rows.Cast<DataRow>(), r => r["Age"].Equals(5000000000L));
         }
 
         [Fact]
