@@ -73,10 +73,10 @@ namespace PostgreSqlWrapper
             if (list.Count == 3)
             {
                 int startIndex;
-                // A start that is not an integer literal parses to 0. Example: with start 3 and a
+                // A start that is not an integer literal is cast to integer in SQL. Example: with start 3 and a
                 // match at position 2 of the substring, the result is 2+3-1=4; no match gives 0.
-                int.TryParse(list[2], out startIndex);
-                finalArgs.Add($"CASE WHEN POSITION({list[1]} in substring({list[0]} from {startIndex}))>0 then POSITION({list[1]} in substring({list[0]} from {startIndex}))+{startIndex - 1} else 0 end ");
+                string start = int.TryParse(list[2], out startIndex) ? startIndex.ToString() : $"cast({list[2]} as integer)";
+                finalArgs.Add($"CASE WHEN POSITION({list[1]} in substring({list[0]} from {start}))>0 then POSITION({list[1]} in substring({list[0]} from {start}))+{start}-1 else 0 end ");
             }
             else
             {
