@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data.OleDb;
+using System.Linq;
 using static TiberoDbWrapper.TiberoDButilities;
 
 namespace TiberoDbWrapper
@@ -69,9 +70,8 @@ namespace TiberoDbWrapper
             {
                 if (parameterList.Count > 0)
                 {
-                    // The raw values are joined without formatting, not the formatted
-                    // valueExpression.
-                    return "(" + string.Join(",", values) + ")";
+                    // Each value is formatted through GetInsertFormatValue before joining.
+                    return "(" + string.Join(",", values.Select(v => Common.GetInsertFormatValue(v))) + ")";
                 }
             }
             return null;
@@ -85,7 +85,7 @@ namespace TiberoDbWrapper
                 // ":a0','" followed by ":a1".
                 return string.Join("','", parameterList);
             }
-            return string.Join("','", values);
+            return string.Join("','", values.Select(v => v?.ToString()?.Replace("'", "''")));
         }
 
         public string GetColumnSqlWithQuote()
