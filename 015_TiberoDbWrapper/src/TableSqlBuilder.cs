@@ -188,7 +188,7 @@ namespace TiberoDbWrapper
                       SELECT COUNT(*) INTO index_count FROM user_indexes 
                       WHERE table_owner ='{schemaLiteral}' and table_name = '{tableLiteral}' AND index_name = '{indexLiteral}';
                       IF index_count > 0 THEN
-                        EXECUTE IMMEDIATE 'DROP INDEX {indexLiteral}';
+                        EXECUTE IMMEDIATE 'DROP INDEX ""{indexLiteral}""';
                       ELSE
                         NULL;
                       END IF;
