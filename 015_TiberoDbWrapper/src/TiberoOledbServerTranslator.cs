@@ -33,8 +33,6 @@ namespace TiberoDbWrapper
             "MIN",
             "MAX",
             "SUM",
-            "NOW",
-            "TODAY",
             "AVGIF",
             "MAXIF",
             "MINIF",
@@ -449,7 +447,7 @@ namespace TiberoDbWrapper
             {
                 // The start is LENGTH - n + 1, e.g. length 10 and n 3 gives start 8, covering
                 // characters 8 to 10.
-                arg.Add("LENGTH(" + args[0] + ") - (" + args[1] + ") + 1");
+                arg.Add("GREATEST(LENGTH(" + args[0] + ") - (" + args[1] + ") + 1, 1)");
                 arg.Add(args[1]);
             }
 
