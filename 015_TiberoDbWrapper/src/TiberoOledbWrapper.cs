@@ -1685,12 +1685,13 @@ namespace TiberoDbWrapper
                 GrapeCity.Forguncy.Log.Logger.Trace(command.CommandText);
                 try
                 {
-                    // Failures to truncate are swallowed, and the table is left as it was.
+                    // Failures to truncate are logged and passed on, and the table is left as it was.
                     command.ForguncyExecuteNonQuery(Logs);
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    GrapeCity.Forguncy.Log.Logger.Exception(ex, command.CommandText, "TruncateTable");
+                    throw;
                 }
             }
         }
