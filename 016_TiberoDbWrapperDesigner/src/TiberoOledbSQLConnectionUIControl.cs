@@ -229,9 +229,12 @@ namespace TiberoDbWrapperDesigner
             {
                 // Removes items from a copy, since the collection cannot be changed while it is
                 // enumerated.
-                foreach (object item in new ArrayList(schemaCombo.Items))
+                if (Thread.CurrentThread == _uiThread)
                 {
-                    schemaCombo.Items.Remove(item);
+                    foreach (object item in new ArrayList(schemaCombo.Items))
+                    {
+                        schemaCombo.Items.Remove(item);
+                    }
                 }
                 TiberoOledbSQLConnectionProperites properites = (Properties as TiberoOledbSQLConnectionProperites);
                 properites.ValidateInput();
