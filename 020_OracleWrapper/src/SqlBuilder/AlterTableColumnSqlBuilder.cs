@@ -124,12 +124,12 @@ namespace OracleWrapper.SqlBuilder
         }
 
         /// <summary>
-        /// All listed constraints are joined with commas into one DROP CONSTRAINT clause.
+        /// Each listed constraint gets its own DROP CONSTRAINT clause within one statement.
         /// </summary>
         public string GetDropColumnUniqueSql(string tableSchema, string tableName, List<string> uniqueConstraintNames)
         {
             var objectNames = uniqueConstraintNames.Select(n => OracleDBUtilities.Instance.GetObjectNameWithSeparator(n));
-            return $"ALTER TABLE {OracleDBUtilities.Instance.GetWrapperFullName(tableName, tableSchema)} DROP CONSTRAINT {string.Join(",", objectNames)}";
+            return $"ALTER TABLE {OracleDBUtilities.Instance.GetWrapperFullName(tableName, tableSchema)} DROP CONSTRAINT {string.Join(" DROP CONSTRAINT ", objectNames)}";
         }
 
         #endregion 语句
