@@ -208,8 +208,8 @@ namespace OracleWrapper.SqlBuilder
                 case "clob": return OracleDbType.Clob;// 105  -- System.String -- String
                 case "ref cursor": return OracleDbType.RefCursor;// 121  -- Oracle.ManagedDataAccess.Client.OracleRefCursor -- OracleRefCursor
                 case "varchar2": return OracleDbType.Varchar2;// 126  -- System.String -- String
-                // Every number maps to Int32, whatever its precision or scale.
-                case "number": return OracleDbType.Int32;// 112  -- System.Int32 -- Int32
+                // Every number maps to Decimal, whatever its precision or scale.
+                case "number": return OracleDbType.Decimal;// 107  -- System.Decimal -- Decimal
                 case "date": return OracleDbType.Date;// 106  -- System.DateTime -- DateTime
                 //'拡張Oracleデータ型
                 case "longraw": return OracleDbType.LongRaw;// 110  -- System.Byte[] -- byte[]
