@@ -48,8 +48,8 @@ namespace OracleWrapper.SqlBuilder
             // The operation's enum name is used directly as the SQL event keyword.
             stringList.Add("\r\n" + _operatingType.ToString());
             stringList.Add("ON");
-            // The table name is not qualified with the schema, unlike the trigger name.
-            stringList.Add(OracleDBUtilities.Instance.GetObjectNameWithSeparator(_tableName));
+            // The table name is qualified with the schema, like the trigger name.
+            stringList.Add(OracleDBUtilities.Instance.GetWrapperFullName(_tableName, _tableSchema));
 
             if (_isForEachRow)
             {
