@@ -195,7 +195,7 @@ namespace OracleWrapper.SqlBuilder
                       SELECT COUNT(*) INTO index_count FROM user_indexes 
                       WHERE table_owner ='{tableSchema}' and table_name = '{tableName}' AND index_name = '{indexName}';
                       IF index_count > 0 THEN
-                        EXECUTE IMMEDIATE 'DROP INDEX {indexName}';
+                        EXECUTE IMMEDIATE 'DROP INDEX ""{indexName}""';
                       ELSE
                         NULL;
                       END IF;
