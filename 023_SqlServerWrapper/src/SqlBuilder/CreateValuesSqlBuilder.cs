@@ -69,7 +69,7 @@ namespace SqlServerWrapper.SqlBuilder
             else
             {
                 if(parameterList.Count > 0)
-                    return "(" + string.Join(",", values) + ")";
+                    return "(" + string.Join(",", values.Select(v => Common.GetInsertFormatValue(v))) + ")";
             }
             return null;
         }
@@ -83,7 +83,7 @@ namespace SqlServerWrapper.SqlBuilder
             }
             else
             {
-                return string.Join("','", values);
+                return string.Join("','", values.Select(v => v?.ToString().Replace("'", "''")));
             }
             return string.Join("','", values);
         }
