@@ -24,7 +24,11 @@ namespace SqlServerWrapper
         {
             if (topCondition is null)
             {
-                return null;
+                if (offsetConidtion is null || offsetConidtion.Offset == 0)
+                {
+                    return null;
+                }
+                return "Top 100 Percent ";
             }
             // SQL Server TOP has no offset. The fetch therefore covers offset plus count rows, and
             // CombineSelectString later drops the first offset rows.
@@ -75,10 +79,9 @@ namespace SqlServerWrapper
         protected string CombineSelectString(FgcSqlSelectStrings selectStrings)
         {
             string baseSelectSql = _context.DefaultCombineSelectString(selectStrings);
-            // Paging is skipped without TOP. It relies on BuildTopString having widened the TOP by
-            // the offset.
-            if (selectStrings.OffsetCondition is null || selectStrings.OffsetCondition.Offset == 0
-                || string.IsNullOrEmpty(selectStrings.TopString))
+            // Paging relies on BuildTopString having widened the TOP by the offset, or taken all
+            // rows when there is no top count.
+            if (selectStrings.OffsetCondition is null || selectStrings.OffsetCondition.Offset == 0)
             {
                 return baseSelectSql;
             }
