@@ -25,7 +25,7 @@ namespace TiberoDbWrapper
         protected string GetWherePartToMatchID(string columnName, FgcAutoGenreatedIDInfo info, ICollection<DbParameter> parameters, ColumnInfo columnInfo)
         {
             //正则表达式，逐步拼接：^前缀[0-9]{长度}后缀$
-            string pattern = @"^" + info.Prefix + "[0-9]{" + info.IdStrLength + "}" + info.Suffix + "$";
+            string pattern = @"^" + EscapeRegex(info.Prefix) + "[0-9]{" + info.IdStrLength + "}" + EscapeRegex(info.Suffix) + "$";
             // The pattern is sent as a parameter, not inlined; each call adds one more parameter
             // to the collection.
             string parameter = _context.DatabaseHelper.CreateParameter(pattern, parameters, columnInfo);
@@ -46,6 +46,11 @@ namespace TiberoDbWrapper
             // example, existing IDs 1, 2 and 4 give candidates 2, 3 and 5, and the result is 3.
             string sql = String.Format("select min(a.af) from ({0}) {2} a left join ({1}) {2} b on a.af = b.bf where b.bf is null", sqlSelectFirst, sqlSelectSecond, _context.DatabaseHelper.TableAliasKeyWord);
             return sql;
+        }
+
+        private static string EscapeRegex(string value)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(value ?? "", @"[\\^$.|?*+()\[\]{}]", @"\$0");
         }
     }
 }
