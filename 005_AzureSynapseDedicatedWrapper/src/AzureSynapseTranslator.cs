@@ -2,6 +2,7 @@ using GrapeCity.Forguncy.DataBaseApi;
 using GrapeCity.Forguncy.DataBaseApi.Context;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace AzureSynapseDedicatedWrapper
 {
@@ -36,7 +37,7 @@ namespace AzureSynapseDedicatedWrapper
                 return $"'{logicalNode.Value}'";
 
             if (constNode is FgcNumberNode numberNode)
-                return numberNode.Value.ToString();
+                return Convert.ToString(numberNode.Value, CultureInfo.InvariantCulture);
 
             if (constNode is FgcErrorNode errorNode)
                 return errorNode.Value.ToString();

@@ -1,6 +1,7 @@
 using GrapeCity.Forguncy.DataBaseApi.Context;
 using GrapeCity.Forguncy.DataBaseApi;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 
 namespace SqlServerWrapper
@@ -50,7 +51,7 @@ namespace SqlServerWrapper
                     // Logical values come out as quoted strings, not bit literals.
                     return string.Format("'{0}'", logicalNode.Value);
                 case FgcNumberNode numberNode:
-                    return numberNode.Value.ToString();
+                    return Convert.ToString(numberNode.Value, CultureInfo.InvariantCulture);
                 case FgcErrorNode errorNode:
                     return errorNode.Value.ToString();
                 default:
