@@ -119,7 +119,7 @@ internal static class TableSqlBuilder
         }
 
         // The update-help column is appended last, after the user columns.
-        if (options.AutoCreateUpdateHelpColumn)
+        if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
         {
             DataColumn newColIDColumn = new DataColumn
             {

@@ -128,7 +128,7 @@ namespace TiberoDbWrapper
                 dataTable.PrimaryKey = new[] { ID_DataColumn };
             }
             //添加记录更新帮助字段
-            if (options.AutoCreateUpdateHelpColumn)
+            if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
             {
                 DataColumn _UpdateCellColumn = new DataColumn
                 {

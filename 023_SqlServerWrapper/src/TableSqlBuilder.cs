@@ -109,7 +109,7 @@ namespace SqlServerWrapper
                 columnDefineList.Add(new CreateColumnSqlBuilder().CreateColumnSql(column));
             }
 
-            if (options.AutoCreateUpdateHelpColumn)
+            if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
             {
                 var column = new DataColumn()
                 {

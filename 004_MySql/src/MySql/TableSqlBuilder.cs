@@ -122,7 +122,7 @@ internal class TableSqlBuilder
             columnStrs.Add(new CreateColumnSqlBuilder().CreateTimeStampColumnSql(col));
         }
 
-        if (options.AutoCreateUpdateHelpColumn)
+        if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
         {
             var col = new DataColumn
             {

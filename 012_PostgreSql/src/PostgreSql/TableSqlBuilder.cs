@@ -146,7 +146,7 @@ namespace PostgreSql
                 dataTable.PrimaryKey = new DataColumn[] { idColumn };
             }
 
-            if (options.AutoCreateUpdateHelpColumn)
+            if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
             {
                 var updateHelpColumn = new DataColumn()
                 {

@@ -119,7 +119,7 @@ namespace OracleWrapper.SqlBuilder
                 dataTable.PrimaryKey = new DataColumn[] { colID };
             }
 
-            if (options.AutoCreateUpdateHelpColumn)
+            if (options.AutoCreateUpdateHelpColumn && !dataTable.Columns.Contains(_updateHelpColumnName))
             {
                 var helpCol = new DataColumn()
                 {
