@@ -88,9 +88,8 @@ namespace MySql
             {
                 if (parameterList.Count > 0)
                 {
-                    // The raw values are joined without any formatting, so the caller must do the
-                    // quoting it needs.
-                    return "(" + string.Join(",", values) + ")";
+                    // Each value is formatted as an insert literal before joining.
+                    return "(" + string.Join(",", values.Select(v => Common.GetInsertFormatValue(v))) + ")";
                 }
             }
             return null;
@@ -110,7 +109,7 @@ namespace MySql
                     return string.Join("','", parameterList);
                 }
             }
-            return string.Join("','", values);
+            return string.Join("','", values.Select(v => v?.ToString().Replace("\\", "\\\\").Replace("'", "''")));
         }
 
 

@@ -76,8 +76,8 @@ namespace PostgreSql
             }
             else
             {
-                // Values are joined by ToString with no quoting.
-                if (parameterList.Count > 0) return "(" + string.Join(",", values.Select(a => a.Value)) + ")";
+                // Values are formatted as insert literals before joining.
+                if (parameterList.Count > 0) return "(" + string.Join(",", values.Select(a => Common.GetInsertFormatValue(a.Value))) + ")";
             }
 
             return null;
@@ -89,7 +89,7 @@ namespace PostgreSql
             // The caller supplies the outer quotes; only the inner "','" separators are added
             // here.
             if (isParameterList && parameterList.Count > 0) return string.Join("','", parameterList);
-            return string.Join("','", values.Select(a => a.Value));
+            return string.Join("','", values.Select(a => a.Value?.ToString().Replace("'", "''")));
         }
 
         public string GetColumnSqlWithQuote()

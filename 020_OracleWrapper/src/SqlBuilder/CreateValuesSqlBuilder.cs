@@ -94,7 +94,7 @@ namespace OracleWrapper.SqlBuilder
             else
             {
                 if (parameterList.Count > 0)
-                    return $"({string.Join(",", values.Select(a => a.Value))})";
+                    return $"({string.Join(",", values.Select(a => Common.GetInsertFormatValue(a.Value, null)))})";
             }
             return null;
         }
@@ -107,7 +107,7 @@ namespace OracleWrapper.SqlBuilder
                     return $"{string.Join("','", parameterList)}";
             }
             // An empty or null-initialised builder returns an empty string here, not null.
-            return $"{string.Join("','", values.Select(a => a.Value))}";
+            return $"{string.Join("','", values.Select(a => a.Value?.ToString().Replace("'", "''")))}";
         }
 
         public string? GetColumnSqlWithQuote()
