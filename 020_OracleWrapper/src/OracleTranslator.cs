@@ -27,8 +27,6 @@ namespace OracleWrapper
             "MIN",
             "MAX",
             "SUM",
-            "NOW",
-            "TODAY",
             "AVGIF",
             "MAXIF",
             "MINIF",
