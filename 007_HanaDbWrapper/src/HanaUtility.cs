@@ -58,13 +58,13 @@ namespace HanaDbWrapper
         }
 
         /// <summary>
-        /// Without a table alias the name is returned bare and unquoted; with an alias it is
-        /// quoted, e.g. alias t and column Qty give t."Qty".
+        /// The name is quoted, with or without a table alias, e.g. alias t and column Qty give
+        /// t."Qty".
         /// </summary>
         protected string GetDataColumnStr(string columnName)
         {
             if (string.IsNullOrEmpty(this._sqlTranslator.TableAlias))
-                return string.Format("{0}", (object)columnName);
+                return string.Format("{0}", (object)("\"" + columnName + "\""));
             return string.Format("{0}.{1}", (object)this._sqlTranslator.TableAlias, (object)("\"" + columnName + "\""));
         }
 
