@@ -27,11 +27,12 @@ namespace AzureSynapseDedicatedWrapper
 
         /// <summary>
         /// TOP is widened by the offset because rows are skipped afterwards with ROW_NUMBER, not
-        /// with OFFSET; TOP 10 with an offset of 20 becomes Top 30.
+        /// with OFFSET; TOP 10 with an offset of 20 becomes Top 30, and an offset alone takes all rows.
         /// </summary>
         protected string BuildTopString(TopSqlConditionBase topCondition, OffsetSqlCondition offsetConidtion, List<DbParameter> parameterList)
         {
-            if (topCondition == null) return null;
+            if (topCondition == null)
+                return offsetConidtion == null || offsetConidtion.Offset == 0 ? null : "Top 100 Percent ";
             int topCount = topCondition.TopCount;
             if (offsetConidtion != null)
             {
@@ -81,10 +82,9 @@ namespace AzureSynapseDedicatedWrapper
         protected string CombineSelectString(FgcSqlSelectStrings selectStrings)
         {
             string str = _context.DefaultCombineSelectString(selectStrings);
-            // Wrapping is only done when there is an offset and a TOP. The outer filter keeps rows
-            // numbered above the offset, in row-number order.
-            if (selectStrings.OffsetCondition == null || selectStrings.OffsetCondition.Offset == 0 ||
-                string.IsNullOrEmpty(selectStrings.TopString)) return str;
+            // Wrapping is only done when there is an offset. The outer filter keeps rows numbered
+            // above the offset, in row-number order.
+            if (selectStrings.OffsetCondition == null || selectStrings.OffsetCondition.Offset == 0) return str;
             return $"select * from ({str}) as RowNumberTable where RowNumberTable.{selectStrings.RowNumberColumnAsName} > {selectStrings.OffsetCondition.Offset} Order by RowNumberTable.{selectStrings.RowNumberColumnAsName}";
         }
 

@@ -43,11 +43,11 @@ namespace Backend.Tests
             Assert.Equal("RENAME OBJECT [dbo].[Orders] TO [Sales];", builder.GetRenameTableSql("dbo", "Orders", "Sales").Single());
         }
 
-        static string Page(System.Action<SqlStringBuilderContext> register, int? offset)
+        static string Page(System.Action<SqlStringBuilderContext> register, int? offset, int? top = 10)
         {
             var context = new SqlStringBuilderContext();
             register(context);
-            return context.BuildSelectString("Orders", new[] { "ID", "Code" }, 10, offset, new OrderBySqlCondition { Items = { new OrderByItem { ColumnName = "Code" } } });
+            return context.BuildSelectString("Orders", new[] { "ID", "Code" }, top, offset, new OrderBySqlCondition { Items = { new OrderByItem { ColumnName = "Code" } } });
         }
 
         [Fact]
@@ -57,6 +57,7 @@ namespace Backend.Tests
             {
                 Assert.Equal("select Top 10 Orders.ID AS C0,Orders.Code AS C1 from Orders   ORDER BY Code ASC", Page(register, null));
                 Assert.Equal("select * from (select Top 30 Orders.ID AS C0,Orders.Code AS C1,ROW_NUMBER() OVER (ORDER BY Code ASC) AS C2 from Orders   ORDER BY Code ASC) as RowNumberTable where RowNumberTable.C2 > 20 Order by RowNumberTable.C2", Page(register, 20));
+                Assert.Equal("select * from (select Top 100 Percent Orders.ID AS C0,Orders.Code AS C1,ROW_NUMBER() OVER (ORDER BY Code ASC) AS C2 from Orders   ORDER BY Code ASC) as RowNumberTable where RowNumberTable.C2 > 20 Order by RowNumberTable.C2", Page(register, 20, null));
             }
         }
 
