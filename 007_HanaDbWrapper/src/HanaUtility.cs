@@ -64,8 +64,8 @@ namespace HanaDbWrapper
         protected string GetDataColumnStr(string columnName)
         {
             if (string.IsNullOrEmpty(this._sqlTranslator.TableAlias))
-                return string.Format("{0}", (object)("\"" + columnName + "\""));
-            return string.Format("{0}.{1}", (object)this._sqlTranslator.TableAlias, (object)("\"" + columnName + "\""));
+                return string.Format("{0}", "\"" + columnName + "\"");
+            return string.Format("{0}.{1}", this._sqlTranslator.TableAlias, "\"" + columnName + "\"");
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace HanaDbWrapper
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
             source.Reverse();
-            return (ITranslateInfo)new FgcTranslateInfo() { Prefix = "ATAN2 (", Separator = ",", Args = source };
+            return new FgcTranslateInfo() { Prefix = "ATAN2 (", Separator = ",", Args = source };
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace HanaDbWrapper
         protected ITranslateInfo TranslateCalcConcatenateFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Separator = "||",
                 Args = source
@@ -115,9 +115,9 @@ namespace HanaDbWrapper
                     break;
             }
             List<string> stringList = new List<string>();
-            stringList.Add((string)source[0]);
-            stringList.Add((string)source[1]);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            stringList.Add(source[0]);
+            stringList.Add(source[1]);
+            return new FgcTranslateInfo()
             {
                 Prefix = str + "(",
                 Separator = ",",
@@ -132,7 +132,7 @@ namespace HanaDbWrapper
         public ITranslateInfo TranslateCalcQuarterFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "TO_INTEGER(RIGHT(QUARTER(",
                 Separator = ",",
@@ -144,7 +144,7 @@ namespace HanaDbWrapper
         protected ITranslateInfo TranslateCalcDayFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "EXTRACT(DAY FROM ",
                 Separator = ",",
@@ -158,13 +158,13 @@ namespace HanaDbWrapper
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
             // Converts radians to degrees with pi taken as ACOS(-1), e.g. x becomes x * 180 /
             // ACOS(-1).
-            source[0] = string.Format("{0} * {1} / {2}", (object)source[0], (object)180, (object)"ACOS(-1)");
-            return (ITranslateInfo)new FgcTranslateInfo()
+            source[0] = string.Format("{0} * {1} / {2}", source[0], 180, PIStr);
+            return new FgcTranslateInfo()
             {
-                Prefix = (string)null,
-                Separator = (string)null,
+                Prefix = null,
+                Separator = null,
                 Args = source,
-                Suffix = (string)null
+                Suffix = null
             };
         }
 
@@ -186,7 +186,7 @@ namespace HanaDbWrapper
                 source = Enumerable.ToList<string>(Enumerable.Reverse<string>(Enumerable.Take<string>((IEnumerable<string>)source, 2)));
                 source.Add(str);
             }
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "LOCATE(",
                 Separator = ",",
@@ -198,7 +198,7 @@ namespace HanaDbWrapper
         protected ITranslateInfo TranslateCalcLenFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo() { Prefix = "LENGTH (", Args = source };
+            return new FgcTranslateInfo() { Prefix = "LENGTH (", Args = source };
         }
 
         protected ITranslateInfo TranslateCalcLog10Function(IList<FgcSyntaxNode> expressionList)
@@ -206,7 +206,7 @@ namespace HanaDbWrapper
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
             // LOG takes the base first, so 10 is put in front of the value.
             source.Insert(0, "10");
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "LOG (",
                 Separator = ",",
@@ -217,7 +217,7 @@ namespace HanaDbWrapper
         protected ITranslateInfo TranslateCalcMonthFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "EXTRACT(MONTH FROM ",
                 Separator = ",",
@@ -228,7 +228,7 @@ namespace HanaDbWrapper
 
         protected ITranslateInfo TranslateCalcNowFunction(IList<FgcSyntaxNode> expressionList)
         {
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "NOW(",
                 Suffix = ")"
@@ -239,13 +239,13 @@ namespace HanaDbWrapper
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
             // The pi formula has no arguments, so the output is just ACOS(-1).
-            source.Add("ACOS(-1)");
-            return (ITranslateInfo)new FgcTranslateInfo()
+            source.Add(PIStr);
+            return new FgcTranslateInfo()
             {
-                Prefix = (string)null,
-                Separator = (string)null,
+                Prefix = null,
+                Separator = null,
                 Args = source,
-                Suffix = (string)null
+                Suffix = null
             };
         }
 
@@ -255,7 +255,7 @@ namespace HanaDbWrapper
             // If the count argument is left out it becomes 1, so RIGHT(text) returns the last
             // character.
             this._sqlTranslator.AddDefaultValueToArgs(source, 1, "1");
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "RIGHT(",
                 Separator = ",",
@@ -266,7 +266,7 @@ namespace HanaDbWrapper
         protected ITranslateInfo TranslateCalcYearFunction(IList<FgcSyntaxNode> expressionList)
         {
             List<string> source = this._sqlTranslator.GetTranslatedCalcExpressionList(expressionList);
-            return (ITranslateInfo)new FgcTranslateInfo()
+            return new FgcTranslateInfo()
             {
                 Prefix = "EXTRACT(YEAR FROM ",
                 Separator = ",",
@@ -280,7 +280,7 @@ namespace HanaDbWrapper
             // Text is put in single quotes and each quote inside is doubled, e.g. it's becomes
             // 'it''s'; a null value gives ''.
             if (constNode is FgcTextNode fgcTextNode)
-                return string.Format("'{0}'", (object)fgcTextNode.Value?.ToString().Replace("'", "''"));
+                return string.Format("'{0}'", fgcTextNode.Value?.ToString().Replace("'", "''"));
             switch (constNode)
             {
                 case FgcLogicalNode fgcLogicalNode:
