@@ -45,15 +45,16 @@ namespace OperateFilesCommand
                 Directory.CreateDirectory(tempDir);
             }
 
+            // The content is evaluated before the old file is removed, so a formula that fails
+            // or reads that file still finds it.
+            object value = await dataContext.EvaluateFormulaAsync(Content);
+
             // 如果保存路径上已经有文件了，删除它
             if (File.Exists(savePath))
             {
-                // The old file is removed before the content formula is evaluated, so if
-                // evaluation or writing fails the previous file is already gone.
                 File.Delete(savePath);
             }
 
-            object value = await dataContext.EvaluateFormulaAsync(Content);
             // A null formula result still produces a file, just an empty text file.
             value ??= string.Empty;
 

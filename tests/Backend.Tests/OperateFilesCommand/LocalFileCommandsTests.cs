@@ -86,6 +86,16 @@ namespace Backend.Tests
             Assert.Equal("AB", File.ReadAllText(path));
             await new SaveContentToFileCommand { Content = new Dictionary<string, int> { ["a"] = 1 }, SavePath = path }.ExecuteAsync(_context);
             Assert.Equal("{\"a\":1}", File.ReadAllText(path));
+            // A content formula that reads the file it replaces still finds it.
+            await new SaveContentToFileCommand { Content = "=Old", SavePath = path }.ExecuteAsync(new ReadingContext { Path = path });
+            Assert.Equal("{\"a\":1}!", File.ReadAllText(path));
+        }
+
+        class ReadingContext : ServerCommandExecuteContext
+        {
+            public string Path;
+            public override Task<object> EvaluateFormulaAsync(object formula) =>
+                formula as string == "=Old" ? Task.FromResult<object>(File.ReadAllText(Path) + "!") : base.EvaluateFormulaAsync(formula);
         }
 
         [Fact]
