@@ -30,12 +30,8 @@ namespace TiberoDbWrapper
         private static readonly string[] _returnDecimalFunctions =
         {
             "AVG",
-            "MIN",
-            "MAX",
             "SUM",
             "AVGIF",
-            "MAXIF",
-            "MINIF",
             "SUMIF",
         };
 

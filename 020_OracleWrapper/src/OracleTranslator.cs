@@ -24,12 +24,8 @@ namespace OracleWrapper
         private static readonly string[] _returnDecimalFunctions =
         {
             "AVG",
-            "MIN",
-            "MAX",
             "SUM",
             "AVGIF",
-            "MAXIF",
-            "MINIF",
             "SUMIF",
         };
         private static readonly string[] _roundFunctions =

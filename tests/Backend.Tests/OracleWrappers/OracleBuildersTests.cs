@@ -82,6 +82,8 @@ namespace Backend.Tests
                 Assert.Equal("ROUND(1.25,1)", context.TranslateFunction("Round", new FgcNumberNode { Text = "1.25" }, new FgcNumberNode { Text = "1" }));
                 // A function that returns a decimal is rounded to the precision Oracle keeps.
                 Assert.Equal("ROUND(SUM(x), 10)", context.TranslateFunction("Sum", new FgcSyntaxNode { Text = "x" }));
+                // MAX returns a stored value, which may be a date or text, so it is left unrounded.
+                Assert.Equal("MAX(d)", context.TranslateFunction("Max", new FgcSyntaxNode { Text = "d" }));
             }
         }
 
