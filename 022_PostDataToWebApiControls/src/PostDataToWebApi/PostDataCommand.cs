@@ -27,10 +27,10 @@ namespace PostDataToWebApi
         IServerCommandParamGenerator, ISupportDiff
     {
         /// <summary>
-        /// Shared by every execution. Per-request headers are written to DefaultRequestHeaders on
-        /// this instance, so AddHttpHeaderAsync clears them before each request.
+        /// Shared by every execution for its connections. Each request gets its own HttpClient on
+        /// it, so the headers written to DefaultRequestHeaders belong to that request alone.
         /// </summary>
-        private static HttpClient _httpClient;
+        private static HttpClientHandler _httpClientHandler;
 
         public const int DEFAULT_TIMEOUT_IN_SECONDS = 100;
 
@@ -81,12 +81,7 @@ namespace PostDataToWebApi
                 UseDefaultCredentials = true,
             };
 
-            // 创建静态_httpClient对象
-            _httpClient = new HttpClient(clientHttpHandle);
-
-            // The client-level timeout is disabled so the configured Timeout property alone bounds
-            // a request, through the CancellationTokenSource in PostRequestAsync.
-            _httpClient.Timeout = System.Threading.Timeout.InfiniteTimeSpan;
+            _httpClientHandler = clientHttpHandle;
         }
 
         public override CommandScope GetCommandScope()
@@ -328,8 +323,6 @@ namespace PostDataToWebApi
         /// <returns></returns>
         private async Task AddHttpHeaderAsync(IServerCommandExecuteContext dataContext, HttpClient httpClient)
         {
-            // The shared client keeps headers between calls, so stale ones from the previous
-            // request are removed first.
             httpClient.DefaultRequestHeaders.Clear();
 
             if (Header is null)
@@ -361,7 +354,9 @@ namespace PostDataToWebApi
             dataContext.Log.AppendLine(Resources.Log_HttpMethodIs, Method.ToString());
 
             HttpResponseMessage httpResponse = null;
-            var client = _httpClient;
+            // The client-level timeout is disabled so the configured Timeout property alone bounds
+            // a request, through the CancellationTokenSource below.
+            using var client = new HttpClient(_httpClientHandler, false) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
             // 发送http请求
 
             await AddHttpHeaderAsync(dataContext, client);

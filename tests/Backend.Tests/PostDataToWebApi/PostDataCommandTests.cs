@@ -83,6 +83,29 @@ namespace Backend.Tests
             Assert.Equal("Bearer t", (string)reply["auth"]);
         }
 
+        // The host evaluates formulas asynchronously, so two runs of the command interleave.
+        class YieldingContext : ServerCommandExecuteContext
+        {
+            public override async Task<object> EvaluateFormulaAsync(object formula)
+            {
+                await Task.Delay(20);
+                return await base.EvaluateFormulaAsync(formula);
+            }
+        }
+
+        [Fact]
+        public async Task ConcurrentRunsSendTheirOwnHeaders()
+        {
+            async Task<string> Auth(string token)
+            {
+                var context = new YieldingContext { AppBaseUrl = _context.AppBaseUrl };
+                var header = new RequestHeaderSaveAndLoad { Type = "Authorization", Value = token };
+                await new PostDataCommand { WebUrl = "echo", NewParameter = "Reply", Header = new List<RequestHeaderSaveAndLoad> { header } }.ExecuteAsync(context);
+                return (string)((JObject)context.Parameters["Reply"])["auth"];
+            }
+            Assert.Equal(new[] { "Bearer a", "Bearer b" }, await Task.WhenAll(Auth("Bearer a"), Auth("Bearer b")));
+        }
+
         [Fact]
         public async Task PostAndPutSendDataAsFormFields()
         {
