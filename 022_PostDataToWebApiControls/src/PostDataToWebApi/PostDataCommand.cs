@@ -626,7 +626,7 @@ namespace PostDataToWebApi
                     /// 将Content类型头的赋值给content.headers  
                     if (headerName == "Content-Type")
                     {
-                        httpContent.Headers.ContentType = new MediaTypeHeaderValue(headerValue);
+                        httpContent.Headers.ContentType = MediaTypeHeaderValue.Parse(headerValue);
                         hasContentHeader = true;
                     }
                     else

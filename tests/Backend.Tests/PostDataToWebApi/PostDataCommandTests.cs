@@ -118,6 +118,10 @@ namespace Backend.Tests
             Assert.Equal("a=x+y&b=true&c%5Bd%5D=1", (string)reply["body"]);
             reply = await Send(new PostDataCommand { Method = HttpMethod.PUT, WebUrl = "form", PostData = Items(("a", 1)) });
             Assert.Equal(("PUT", "a=1"), ((string)reply["method"], (string)reply["body"]));
+            // A Content-Type header may carry a charset.
+            var type = new RequestHeaderSaveAndLoad { Type = "Content-Type", Value = "text/plain; charset=utf-8" };
+            reply = await Send(new PostDataCommand { WebUrl = "form", PostData = Items(("a", 1)), Header = new List<RequestHeaderSaveAndLoad> { type } });
+            Assert.Equal("text/plain; charset=utf-8", (string)reply["type"]);
         }
 
         [Fact]
