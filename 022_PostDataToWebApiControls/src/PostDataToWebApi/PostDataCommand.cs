@@ -816,9 +816,9 @@ namespace PostDataToWebApi
                 {
                     var arrList = arrayData.Data.ToList();
                     int count;
-                    // Count must be a literal integer string. A formula or non-numeric value fails
-                    // the parse and yields an empty list.
-                    if (int.TryParse(arrayData.Count as string, out count))
+                    // Count is evaluated as a formula; a result that is not an integer fails the
+                    // parse and yields an empty list.
+                    if (int.TryParse((await dataContext.EvaluateFormulaAsync(arrayData.Count))?.ToString(), out count))
                     {
                         for (int i = 0; i < count; i++)
                         {

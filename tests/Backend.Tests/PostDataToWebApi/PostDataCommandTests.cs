@@ -116,6 +116,16 @@ namespace Backend.Tests
             var reply = await Send(new PostDataCommand { Method = HttpMethod.POST, WebUrl = "form", PostData = data });
             Assert.StartsWith("application/x-www-form-urlencoded", (string)reply["type"]);
             Assert.Equal("a=x+y&b=true&c%5Bd%5D=1", (string)reply["body"]);
+            // An array counted by a formula repeats its first item past the configured ones.
+            _context.Parameters["N"] = 3;
+            var array = new DataItem("e", DataItemType.Array);
+            ((ArrayData)array.Data).CountMode = ArrayCountMode.Count;
+            ((ArrayData)array.Data).Count = "=N";
+            ((ArrayData)array.Data).Data.AddRange(new[] { new DataItem(null, DataItemType.Simple) { Data = "x" }, new DataItem(null, DataItemType.Simple) { Data = "y" } });
+            var counted = Items();
+            ((ObjectData)counted.Data).Data.Add(array);
+            reply = await Send(new PostDataCommand { WebUrl = "form", PostData = counted });
+            Assert.Equal("e%5B%5D=x&e%5B%5D=y&e%5B%5D=x", (string)reply["body"]);
             reply = await Send(new PostDataCommand { Method = HttpMethod.PUT, WebUrl = "form", PostData = Items(("a", 1)) });
             Assert.Equal(("PUT", "a=1"), ((string)reply["method"], (string)reply["body"]));
             // A Content-Type header may carry a charset.
