@@ -80,12 +80,12 @@ public class InsertSqlBuilder
             sqlList.Add(_columnStr);
         }
 
-        // DEFAULT gives "DEFAULT VALUES", VALUES gives "VALUES" plus the values text, and any other
+        // DEFAULT gives "() VALUES ()", VALUES gives "VALUES" plus the values text, and any other
         // option adds the select statement.
         if(_selectValueOption == SelectValueOption.DEFAULT)
         {
-            // 指定 DEFAULT VALUES 子句，该子句强制新行只包含其各自数据类型的默认值
-            sqlList.Add("DEFAULT VALUES");
+            // MySQL has no DEFAULT VALUES; empty column and value lists give each column its default
+            sqlList.Add("() VALUES ()");
         }
         else if(_selectValueOption == SelectValueOption.VALUES)
         {
@@ -117,8 +117,8 @@ public class InsertSqlBuilder
 
         if (_selectValueOption == SelectValueOption.DEFAULT)
         {
-            // 指定 DEFAULT VALUES 子句，该子句强制新行只包含其各自数据类型的默认值
-            InsertSqlList.Add("DEFAULT VALUES");
+            // MySQL has no DEFAULT VALUES; empty column and value lists give each column its default
+            InsertSqlList.Add("() VALUES ()");
         }
         else if (_selectValueOption == SelectValueOption.VALUES)
         {

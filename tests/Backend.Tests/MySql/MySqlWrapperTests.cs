@@ -86,6 +86,9 @@ namespace Backend.Tests
             await wrapper.InsertRowAsync("", "t_rollback", Row("Ann", 1), null);
             wrapper.RollbackTransaction();
             Assert.Empty(wrapper.GetAllData("", "t_rollback").Rows);
+            // A row with no values takes every column's default.
+            await wrapper.InsertRowAsync("", "t_rollback", null, null);
+            Assert.Single(wrapper.GetAllData("", "t_rollback").Rows);
         }
 
         [Fact]
