@@ -301,7 +301,7 @@ namespace OdbcDbWrapper
 
             // For "time" columns, a value that parses as a double is converted to a TimeSpan and
             // bound as its string form. Values that are not numeric are bound unchanged.
-            if (dbType == "time" && double.TryParse(value.ToString(), out var dateValue))
+            if (dbType == "time" && double.TryParse(value?.ToString(), out var dateValue))
             {
                 var timeSpan = SuperConverter.Convert(dateValue, typeof(TimeSpan));
                 p.Value = timeSpan.ToString();

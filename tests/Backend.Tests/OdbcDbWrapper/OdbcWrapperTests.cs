@@ -63,6 +63,8 @@ namespace Backend.Tests
             await wrapper.DeleteRowAsync(schema, "odbc_rows", new List<Dictionary<string, object>> { new() { ["id"] = 2 } });
             var rows = wrapper.GetAllData(schema, "odbc_rows").Rows.Cast<DataRow>().Select(r => $"{r["id"]}:{r["name"]}").OrderBy(r => r);
             Assert.Equal(new[] { "1:Ann B", "3:Cy", "4:Dee" }, rows);
+            // The host may hand a null value for a time column.
+            Assert.Null(wrapper.CreateDBDbParameter("?", null, new ForguncyDataAccess.ColumnInfo { DataType = "time" }).Value);
         }
 
         [Theory]
