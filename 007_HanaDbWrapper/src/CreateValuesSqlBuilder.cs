@@ -87,9 +87,9 @@ namespace HanaDbWrapper
         {
             if(isParameterList && parameterList.Count > 0)
             {
-                // The separator "','" suits callers that wrap the result in single quotes, e.g.
-                // ":p0','p1" becomes ':p0',':p1' when wrapped.
-                return string.Join("','", parameterList);
+                // Parameters take no quotes; only the values below are joined with "','" for
+                // callers that wrap the result in single quotes.
+                return string.Join(",", parameterList);
             }
             // Also reached when isParameterList is true but the map was empty, which gives an
             // empty string.

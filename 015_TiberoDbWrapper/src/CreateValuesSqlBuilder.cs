@@ -81,9 +81,9 @@ namespace TiberoDbWrapper
         {
             if (isParameterList && parameterList.Count > 0)
             {
-                // Joining with "','" expects the caller to add the outer quotes, for example
-                // ":a0','" followed by ":a1".
-                return string.Join("','", parameterList);
+                // Parameters take no quotes; only the values below are joined with "','" for
+                // the caller to add the outer quotes.
+                return string.Join(",", parameterList);
             }
             return string.Join("','", values.Select(v => v?.ToString()?.Replace("'", "''")));
         }

@@ -104,9 +104,9 @@ namespace MySql
             {
                 if (parameterList.Count > 0)
                 {
-                    // The separator is "','", so the caller must supply the outer quotes; for
-                    // example, "'" + result + "'" gives 'a','b'.
-                    return string.Join("','", parameterList);
+                    // Parameters take no quotes; only the values below are joined with "','", so
+                    // "'" + result + "'" gives 'a','b'.
+                    return string.Join(",", parameterList);
                 }
             }
             return string.Join("','", values.Select(v => v?.ToString().Replace("\\", "\\\\").Replace("'", "''")));

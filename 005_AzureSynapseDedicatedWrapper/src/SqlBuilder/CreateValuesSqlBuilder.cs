@@ -78,13 +78,14 @@ namespace AzureSynapseDedicatedWrapper.SqlBuilder
             return null;
         }
         /// <summary>
-        /// Items are joined with "','", so the caller supplies the outer quotes.
+        /// Parameters are joined with ","; values are joined with "','", so the caller supplies
+        /// their outer quotes.
         /// </summary>
         public string GetValueSql(bool isParameterList = true)
         {
             if (isParameterList && parameterList.Count > 0)
             {
-                return string.Join("','", parameterList);
+                return string.Join(",", parameterList);
             }
 
             return string.Join("','", values.Select(v => v?.ToString()?.Replace("'", "''")));

@@ -86,9 +86,9 @@ namespace PostgreSql
 
         public string GetValueSql(bool isParameterList = true)
         {
-            // The caller supplies the outer quotes; only the inner "','" separators are added
-            // here.
-            if (isParameterList && parameterList.Count > 0) return string.Join("','", parameterList);
+            // Parameters take no quotes. For values the caller supplies the outer quotes; only the
+            // inner "','" separators are added here.
+            if (isParameterList && parameterList.Count > 0) return string.Join(",", parameterList);
             return string.Join("','", values.Select(a => a.Value?.ToString().Replace("'", "''")));
         }
 

@@ -104,7 +104,7 @@ namespace OracleWrapper.SqlBuilder
             if (isParameterList)
             {
                 if (parameterList.Count > 0)
-                    return $"{string.Join("','", parameterList)}";
+                    return $"{string.Join(",", parameterList)}";
             }
             // An empty or null-initialised builder returns an empty string here, not null.
             return $"{string.Join("','", values.Select(a => a.Value?.ToString().Replace("'", "''")))}";

@@ -79,7 +79,7 @@ namespace SqlServerWrapper.SqlBuilder
             if (isParameterList)
             {
                 if(parameterList.Count > 0)
-                    return string.Join("','", parameterList);
+                    return string.Join(",", parameterList);
             }
             else
             {
